@@ -87,7 +87,7 @@ public class GUIPause : MonoBehaviour
         // Now walls tat match
         foreach (WallController wall in WallsToColorMatch)
         {
-            if (wall.WallType == WallController.WallTypes.Opaque &&
+            if (wall.WallType == WallController.WallTypes.Wall &&
                 wall.WallSetting == WallController.WallSettings.Standard)
             {
                 wall.WallHighlight(lm.AllColorMaterials[colId], LevelManager.Inst.GetColorId(lm.AllColorMaterials[colId]), true);
@@ -97,7 +97,7 @@ public class GUIPause : MonoBehaviour
         // Info text
         if (LevelManager.Inst.LevelType == LevelManager.LevelTypes.Survival)
         {
-            WorldName.text = lm.LevelColors[colId] + " Survival";
+            WorldName.text = lm.LevelColorNames[colId] + " Survival";
             StandardData.SetActive(false);
             SurvivalData.SetActive(true);
 
@@ -108,7 +108,7 @@ public class GUIPause : MonoBehaviour
 
         else
         {
-            WorldName.text = lm.LevelColors[colId] + " World 0" + lm.LevelId;
+            WorldName.text = lm.LevelColorNames[colId] + " World 0" + lm.LevelId;
             StandardData.SetActive(true);
             SurvivalData.SetActive(false);
             Percent.text = lm.DiscoverAmount.ToString() + "%";

@@ -76,7 +76,7 @@ public class HiddenArea : LevelObject {
 
     IEnumerator DelayCameraFocus() {
         yield return new WaitForSeconds(CameraFocusTime);
-        PlayerManager.Inst.PlayerCamera.CameraFocus(HiddenStar.transform, CameraFocusTime * 2f);
+        PlayerManager.Inst.PlayerCamera.CameraFocus(HiddenStar.transform, true, CameraFocusTime * 2f);
         yield return null;
     }
 

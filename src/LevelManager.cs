@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.Rendering;
 using UnityEngine.Analytics;
 using DarkTonic.MasterAudio;
 
@@ -27,6 +26,10 @@ public class LevelManager : MonoBehaviour {
     { Standard, Boss, Bonus, Tutorial, Hidden, Shell, Survival, MegaBoss}
     public LevelTypes LevelType;
 
+    public enum LevelColors {
+        Red, Orange, Yellow, Green, Cyan, Blue, Purple, Pink, Rainbow = 12
+    }
+
     public enum LevelWorlds {
         Tutorial, World1, World2, World3, World4, World5, World6, World7, World8, RainbowWorld
     }
@@ -45,7 +48,7 @@ public class LevelManager : MonoBehaviour {
     public List<Vector2> LevelColorUVs = new List<Vector2>();
     public List<Color> LevelFXColors = new List<Color>();
     public List<Material> AllColorMaterials = new List<Material>();
-    public string[] LevelColors;
+    public string[] LevelColorNames;
     public int LevelSectionTotal = 3;
     public LevelSection StartLevelSection;
     public List<LevelSection> LevelSections = new List<LevelSection>();

@@ -3,7 +3,6 @@ using UnityEngine;
 using Sirenix.OdinInspector;
 using DarkTonic.MasterAudio;
 using TMPro;
-using TMPro.Examples;
 using UnityEngine.UI;
 
 /// <summary>
@@ -847,7 +846,7 @@ public class PlayerManager : MonoBehaviour
             Player100FX.Play();
             MasterAudio.PlaySoundAndForget("100Percent");
             StarController sc = FindObjectOfType<StarController>();
-            if (sc.Type == StarController.StarTypes.Ultra)
+            if (sc.Type == StarController.StarTypes.EndStar)
             {
                 sc.ShowUltra(true);
             }

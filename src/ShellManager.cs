@@ -52,7 +52,7 @@ public class ShellManager : MonoBehaviour {
 
         // The saved level must be at least 10, because (level / 10) - 1 indexes AllWorldData. For
         // example, 23 shows world 2's colour name followed by " 03".
-        PlayFromLevelName.text = LevelManager.Inst.LevelColors[GameManager.Inst.AllWorldData[(playFromLevel / 10) - 1].ColorId] + " 0" + (playFromLevel - ((playFromLevel / 10) * 10));
+        PlayFromLevelName.text = LevelManager.Inst.LevelColorNames[GameManager.Inst.AllWorldData[(playFromLevel / 10) - 1].ColorId] + " 0" + (playFromLevel - ((playFromLevel / 10) * 10));
         PlayFromLevelName.color = LevelManager.Inst.LevelFXColors[GameManager.Inst.AllWorldData[(playFromLevel / 10) - 1].ColorId];
 
         for (int ci = 0; ci < PlayFromColorPillars.Length; ci++)
@@ -71,7 +71,7 @@ public class ShellManager : MonoBehaviour {
         }
         // Loads Resources/GroundColors/Ground_<colour name>. The "as Material" cast gives null if
         // nothing loads.
-        Ground.GroundMesh.material = Resources.Load("GroundColors/Ground_" + LevelManager.Inst.LevelColors[GameManager.Inst.AllWorldData[(playFromLevel / 10)-1].ColorId], typeof(Material)) as Material;
+        Ground.GroundMesh.material = Resources.Load("GroundColors/Ground_" + LevelManager.Inst.LevelColorNames[GameManager.Inst.AllWorldData[(playFromLevel / 10)-1].ColorId], typeof(Material)) as Material;
 
         Ground.GroundMesh.GetComponent<GroundTextureTile>().SetGroundTile();
 
