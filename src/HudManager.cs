@@ -10,6 +10,7 @@ public class HudManager : MonoBehaviour {
 
     public GUIHud GUIHud;
     public GUIPause GUIPause;
+    public GUIEndLevel GUIEndLevel;
 
     public UnityEngine.UI.Text DebugText;
 

@@ -131,6 +131,14 @@ namespace UnityEngine
                         yield return f;
         }
 
+        // The engine's own components keep all their settings in a copy.
+        static IEnumerable<FieldInfo> BuiltInFields(Type t)
+        {
+            for (; t != null && t != typeof(Component); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsInitOnly && f.Name != "live") yield return f;
+        }
+
         // ---- messages ----
         internal static MethodInfo FindMethod(Type type, string name, int argc)
         {
@@ -174,7 +182,7 @@ namespace UnityEngine
             copy.name = src.name + "(Clone)";
             foreach (var pair in map.ToList())
                 if (pair.Key is Component from && !(from is Transform))
-                    foreach (var f in SerializedFields(from.GetType()))
+                    foreach (var f in from is MonoBehaviour ? SerializedFields(from.GetType()) : BuiltInFields(from.GetType()))
                         f.SetValue(pair.Value, CopyValue(f.GetValue(from), map));
             if (parent != null) copy.transform.SetParent(parent, false);
             if (position.HasValue) copy.transform.position = position.Value;
@@ -366,12 +374,14 @@ namespace UnityEngine
             frameCount++;
             time += Time.deltaTime;
             ProcessLoads();
-            foreach (var mb in Behaviours(b => b.live && !b.started))
-            {
-                if (!mb.live || mb.started) continue;
-                mb.started = true;
-                if (Send(mb, "Start") is IEnumerator e) StartCoroutine(mb, e, null);
-            }
+            // Behaviours made during Start get theirs in the same pass.
+            for (var fresh = Behaviours(b => b.live && !b.started); fresh.Count > 0; fresh = Behaviours(b => b.live && !b.started))
+                foreach (var mb in fresh)
+                {
+                    if (!mb.live || mb.started) continue;
+                    mb.started = true;
+                    if (Send(mb, "Start") is IEnumerator e) StartCoroutine(mb, e, null);
+                }
             if (playing)
             {
                 Broadcast("FixedUpdate");
