@@ -122,8 +122,11 @@ static class Program
             + " | discovery " + (lm != null && lm.DiscoverTotal > 0 ? lm.DiscoverAmount + "%" : "-")
             + " | hp " + (pm != null ? pm.PlayerHitPoints.ToString() : "-")
             + " | aura " + (pm != null ? pm.currentColorId.ToString() : "-")
-            + " perm " + (GameManager.Inst != null ? GameManager.Inst.PlayerPermAura.ToString() : "-")
+            + " perm " + (pm != null && pm.PlayerHasPermAura ? GameManager.Inst.PlayerPermAura.ToString() : "-")
             + " | state " + (lm != null ? lm.LevelState.ToString() : "-")
-            + " | pellets " + SaveManager.PlayerPelletSaved + "]");
+            + " | pellets " + SaveManager.PlayerPelletSaved
+            + (ShellManager.Inst != null ? " | continue " + ShellManager.Inst.PlayFromLevelName.text : "")
+            + (UnityEngine.Object.FindObjectOfType<ShellLevelSelect>() is ShellLevelSelect select && select.LevelStarText != null ? " | world 1 stars " + select.LevelStarText.text : "")
+            + "]");
     }
 }

@@ -122,8 +122,8 @@ public class GUIEndLevel : MonoBehaviour
         // Just to be safe, make sure the text is accurate
         CompletePoints.text = GameManager.Inst.GetPoints(LevelManager.Inst.LevelPoints) + "<size=" + (CompletePoints.fontSize / 2).ToString() + "> pts</size>";
         totalInt = LevelManager.Inst.LevelPoints;
-        // This star is given for completing the level. _starsCollected is not cleared in
-        // ResetEndLevel, so ReplayAnimation adds to the previous total.
+        // This star is given for completing the level. ResetEndLevel clears the count, so a replay
+        // counts from zero again.
         _starsCollected++;
         TotalScoreText.text = totalInt.ToString() + "<size=" + (TotalScoreText.fontSize / 2).ToString() + "> pts</size>";
         // Show the 2nd star
@@ -248,6 +248,7 @@ public class GUIEndLevel : MonoBehaviour
         InfoArea.SetActive(false);
 
         // Fill Star Area
+        _starsCollected = 0;
         LevelStars[1].gameObject.SetActive(false);
         DiscoverStars[1].fillAmount = 0;
         ScoreStars[1].fillAmount = 0;
@@ -302,14 +303,14 @@ public class GUIEndLevel : MonoBehaviour
         // Load the next level
         if (LoadingManager.Inst != null)
         {
-            // The scene name is built as "World{n}_Level{m}" from the LevelManager values. This
-            // relies on LevelId already pointing at the level to load.
-            LoadingManager.Inst.LoadingScreen("World" + ((int)LevelManager.Inst.LevelWorldId).ToString() + "_Level" +
-                                              LevelManager.Inst.LevelId.ToString(), 0);
+            // The scene name is built as "World{n}_Level{m}" from the level the exit opened,
+            // PlayerLevelSaved = world * 10 + level.
+            LoadingManager.Inst.LoadingScreen("World" + (SaveManager.PlayerLevelSaved / 10).ToString() + "_Level" +
+                                              (SaveManager.PlayerLevelSaved % 10).ToString(), 0);
         }
         else
-            GameManager.Inst.LoadScene("World" + ((int)LevelManager.Inst.LevelWorldId).ToString() + "_Level" +
-                                       LevelManager.Inst.LevelId.ToString());
+            GameManager.Inst.LoadScene("World" + (SaveManager.PlayerLevelSaved / 10).ToString() + "_Level" +
+                                       (SaveManager.PlayerLevelSaved % 10).ToString());
     }
 
     public void ReplayAnimation()

@@ -30,6 +30,10 @@ public class GUITutorial : MonoBehaviour
         {
             tutorial.SetActive(false);
         }
+        if (LevelManager.Inst.LevelType == LevelManager.LevelTypes.Tutorial)
+        {
+            ShowStartTutorial(LevelManager.Inst.LevelId);
+        }
     }
 
     public void ShowStartTutorial(int levelId)

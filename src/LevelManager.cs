@@ -530,7 +530,7 @@ public class LevelManager : MonoBehaviour {
             SaveManager.PlayerTimeSaved += LevelTimer;
             // Unlocks the next level, or level 1 of the next world after the world's last level.
             // PlayerLevelSaved is world * 10 + level, e.g. world 2 level 4 gives 24.
-            if (LevelId + 1 <= GameManager.Inst.WorldCounts[(int)LevelWorldId]) {
+            if (LevelId + 1 <= GameManager.Inst.WorldCounts[(int)LevelWorldId - 1]) {
                 SaveManager.SetWorldData((int)LevelWorldId, LevelId + 1, 1, 0 ,0 ,0);
                 SaveManager.PlayerLevelSaved = (int)LevelWorldId * 10 + (LevelId+1);
             } else {
@@ -557,6 +557,7 @@ public class LevelManager : MonoBehaviour {
         } else {
             Debug.LogWarning("There is no cinematic manager for this level.");
         }
+        HudManager.Inst.GUIEndLevel.ShowEndLevel((int)LevelWorldId - 1, LevelId);
     }
 
     public void ExitSurvival() {

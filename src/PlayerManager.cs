@@ -478,9 +478,8 @@ public class PlayerManager : MonoBehaviour
         if (GameManager.Inst != null)
         {
             
-            // Colour id 0 is treated as "no permanent aura" at start-up here, while SetPermAura
-            // itself accepts 0 as a colour.
-            if (GameManager.Inst.PlayerPermAura > 0)
+            // Any colour id from 0 up is a permanent aura; -1 means none.
+            if (GameManager.Inst.PlayerPermAura >= 0)
             {
                 PlayerHasPermAura = true;
                 SetPermAura(GameManager.Inst.PlayerPermAura);
@@ -744,16 +743,14 @@ public class PlayerManager : MonoBehaviour
             }
 
             // The aura is restored only if the player had one when dying and the aura timer text
-            // still shows time left. float.Parse throws if the text is not a number. Colour id 0
-            // is not restored by this check.
-            if (_playerDiedColor > 0 && float.Parse(TimerText.text) > 0f)
+            // still shows time left. float.Parse throws if the text is not a number.
+            if (_playerDiedColor >= 0 && float.Parse(TimerText.text) > 0f)
             {
                 currentColorId = _playerDiedColor;
-                // The remembered colour is cleared to 0, not -1. Both fail the "> 0" test above.
-                _playerDiedColor = 0;
+                _playerDiedColor = -1;
             }
 
-            if(GameManager.Inst != null && GameManager.Inst.PlayerPermAura > 0)
+            if(GameManager.Inst != null && GameManager.Inst.PlayerPermAura >= 0)
             {
                 SetPermAura(GameManager.Inst.PlayerPermAura);
             }
@@ -1147,13 +1144,13 @@ public class PlayerManager : MonoBehaviour
         float t = 0f;
         Vector3 start = transform.position;
         Vector3 end = transf.transform.position;
-        // The whole loop runs in one frame without yielding, so only the final snap to the landing
-        // position can be seen.
+        // Eases onto the landing node over about one second, one step a frame.
         while (t < 1)
         {
             Vector3 newPos = new Vector3(Mathf.SmoothStep(start.x, end.x, t), Mathf.SmoothStep(start.y, end.y, t), Mathf.SmoothStep(start.z, end.z, t));
             transform.position = newPos;
             t += Time.deltaTime;
+            yield return null;
         }
 
         transform.position = transf.transform.position;

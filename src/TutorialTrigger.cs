@@ -31,6 +31,11 @@ public class TutorialTrigger : MonoBehaviour {
     void OnTriggerEnter(Collider other)
     {
         if(other.gameObject.tag == "PlayerCollision") {
+            if (Type == TriggerTypes.Next) {
+                FindObjectOfType<GUITutorial>().ShowNextTutorial(ScreenLocation);
+            } else {
+                FindObjectOfType<GUITutorial>().ShowTutorialObject(false);
+            }
             // With hideAfterTrigger off, HideOthers is ignored and this trigger stays active to
             // fire again.
             if (hideAfterTrigger) {
