@@ -10,7 +10,7 @@ using UnityEngine;
 /// helpers to place objects. Filling a component gives each of its empty object fields a child of
 /// its own, as a scene would.
 /// </summary>
-static class Rig
+public static class Rig
 {
     public static readonly string[] ColorNames =
         { "Red", "Orange", "Yellow", "Green", "Teal", "Blue", "Purple", "Pink", "White", "Grey", "Black", "Gold", "Rainbow" };
@@ -139,7 +139,7 @@ static class Rig
         Add<PathObject>(g);
         Add<Animator>(g);
         var e = Add<ElevatorController>(g);
-        if (withTrigger) Box(e, 1.2f);
+        if (withTrigger) Box(e, 0.5f);
         e.ElevatorCinematic = Cinematic(g.transform);
         return e;
     }

@@ -12,7 +12,7 @@ using NodeType = PathController.PathNodeTypes;
 /// The scenes as builders, in the plainest layouts that bring every job within a player's reach.
 /// Nodes stand 4 units apart; x grows to the right, z upward.
 /// </summary>
-static class Scenes
+public static class Scenes
 {
     static GameObject pelletPrefab, safeNodePrefab, flingNodePrefab;
 
@@ -224,6 +224,8 @@ static class Scenes
         foreach (var n in new[] { A, B, C, D, E, F, G, H, X }) n.BackDirection = Dir.Down;
         A.PathSpeedChange[0] = true;
         A.PathSpeeds[0] = 2f;
+        H.PathSpeedChange[1] = true;
+        H.PathSpeeds[1] = 3f;
         C.SafeNodeActive = true;
         C.SafeNodeColor = color;
         E.IsLocked = true;
@@ -317,7 +319,7 @@ static class Scenes
         again.gameObject.SetActive(false);
         trigger.ShowTriggers = new[] { again };
         var LH = m.Node("LH", -4, 28); Map.Link(G, Dir.Left, LH);
-        Fill(Box(Add<LevelHint>(Obj("Hint", null, -4, 28)), 1f), 1);
+        Fill(Box(Add<LevelHint>(Obj("Hint", null, -4, 28)), 1f), 1).HighlightBase.transform.localPosition = new Vector3(0, 0, 8);
 
         // H: a teleport pair to the right (T1 to T2, which carries on to T3); the ring, the laser
         // and the spawner's lane to the left.
@@ -338,6 +340,8 @@ static class Scenes
         var ring = Add<EnemyRing>(Obj("EnemyRing", null, -4, 32));
         Add<Animator>(ring.gameObject);
         ring.ObjectColor = color;
+        ring.DelayEnd = true;
+        ring.DelayTimeEnd = 0.5f;
         Fill(ring, 1, "ColliderObject");
         Box(Add<EnemyRingCollision>(Obj("RingCollision", ring.transform, -4, 32)), 0.6f);
         var laser = Enemy("EnemyLaser", null, -8, 32, color, global::Enemy.EnemyTypes.Laser);
@@ -528,6 +532,8 @@ static class Scenes
         exit.LoadIntoLevel = true;
         exit.LoadCustomWorld = 1;
         exit.LoadCustomLevel = 1;
+        // The star that turns ultra at 100%, out of the player's reach.
+        Fill(Add<StarController>(Obj("EndStar", null, 8, 12)), 1);
         Landing(S);
         Player(S, 0);
     }
@@ -592,7 +598,7 @@ static class Scenes
         var portal = Elevator("BossPortal", null, 20, 0);
         var pair = Elevator("BossPortalPair", null, 20, 8);
         portal.TeleportTo = pair;
-        var landingNode = m.Node("BossLanding", 20, 8, NodeType.Intersection, null, false, null, false);
+        var landingNode = m.Node("BossLanding", 24, 8, NodeType.Intersection, null, false, null, false);
         pair.PortalStartNode = landingNode;
         var boss = Add<BossController>(Obj("Boss", null, 20, 0));
         Add<Rigidbody>(boss.gameObject);

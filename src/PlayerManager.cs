@@ -465,8 +465,8 @@ public class PlayerManager : MonoBehaviour
             }
         }
 
-        PlayerSpin = SaveManager.PlayerSpinOnSaved;
-        PlayerColor = SaveManager.PlayerColorOnSaved;
+        SetPlayerSpin(SaveManager.PlayerSpinOnSaved);
+        SetPlayerColor(SaveManager.PlayerColorOnSaved);
 
         // The shape saved in SaveManager replaces the scene's shape only when the two differ, so
         // no duplicate gets instantiated.
