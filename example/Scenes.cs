@@ -486,6 +486,7 @@ public static class Scenes
             star.UiStarId = l;
             star.TimeColors = new[] { Color.white, Color.yellow };
             select.LevelStars[l - 1] = Fill(Box(star, 1f), 1);
+            star.UltraStar.SetActive(false);
         }
         Fill(select, 8, "LevelStars", "WorldDoor", "WorldDoorWall");
 
