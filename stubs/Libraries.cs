@@ -33,7 +33,7 @@ namespace DarkTonic.MasterAudio
     {
         static MasterAudio instance;
         internal static readonly HashSet<string> muted = new HashSet<string>();
-        public static bool PlaylistsMuted, PlaylistsPaused;
+        internal static bool PlaylistsMuted, PlaylistsPaused;
         public static MasterAudio Instance => instance;
         void Awake() { instance = this; }
         static void Play(string sound) => Debug.Log("Sound: " + sound);
@@ -45,7 +45,6 @@ namespace DarkTonic.MasterAudio
         public static void UnpauseAllPlaylists() => PlaylistsPaused = false;
         public static void MuteBus(string busName) => muted.Add(busName);
         public static void UnmuteBus(string busName, bool stopPlaylistIfNotMuted) => muted.Remove(busName);
-        public static bool IsBusMuted(string busName) => muted.Contains(busName);
     }
 }
 

@@ -369,7 +369,7 @@ public class LevelJobTests
     public void TheEndStarSavesTheLevelOpensTheNextAndShowsTheResults()
     {
         Start("World1_Level1");
-        Keys("up", "up", "up", "up", "up", "up", "up", "up", "up");
+        ToEndStar();
         Assert.Equal(LevelManager.LevelStates.End, LevelManager.Inst.LevelState);
         Assert.Equal(2, SaveManager.GetLevelState(1, 1));
         Assert.Equal(1, SaveManager.GetLevelState(1, 2));
@@ -395,7 +395,7 @@ public class LevelJobTests
     {
         Start("World1_Level1");
         LevelManager.Inst.DiscoverAmount = 100;
-        Keys("up", "up", "up", "up", "up", "up", "up", "up", "up");
+        ToEndStar();
         EngineHost.Run(6f);
         Click(HudManager.Inst.GUIEndLevel, "ReplayAnimation");
         EngineHost.Run(6f);
@@ -406,7 +406,7 @@ public class LevelJobTests
     public void TheExitElevatorLoadsTheNextLevel()
     {
         Start("World1_Level1");
-        Keys("up", "up", "up", "up", "up", "up", "up", "up", "up");
+        ToEndStar();
         Click(Player, "PlayerExitMaze");
         EngineHost.Run(4f);
         Assert.Equal("World1_Level2", Scene);

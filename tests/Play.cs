@@ -67,6 +67,11 @@ static class Play
         return condition();
     }
 
+    /// <summary>
+    /// Walks a standard level's spine from the start to the end star.
+    /// </summary>
+    public static void ToEndStar() => Keys("up", "up", "up", "up", "up", "up", "up", "up", "up");
+
     public static string Node => PathManager.Inst.PathList[PathManager.Inst.currentPathNodeId].name;
     public static string Scene => SceneManager.GetActiveScene().name;
     public static PlayerManager Player => PlayerManager.Inst;

@@ -84,7 +84,7 @@ public class RuleTests
     public void ADemoLevelsExitElevatorPastWorldOneLeadsToTheShell()
     {
         Start("World2_Level1");
-        Keys("up", "up", "up", "up", "up", "up", "up", "up", "up");
+        ToEndStar();
         Click(Player, "PlayerExitMaze");
         EngineHost.Run(4f);
         Assert.Equal("Shell", Scene);
@@ -188,7 +188,7 @@ public class RuleTests
     public void TheExitOfAWorldsLastLevelOpensTheNextWorld()
     {
         Start("World1_Level1", () => GameManager.Inst.WorldCounts[0] = 1);
-        Keys("up", "up", "up", "up", "up", "up", "up", "up", "up");
+        ToEndStar();
         Assert.Equal(1, SaveManager.GetLevelState(2, 1));
         Assert.Equal(21, SaveManager.PlayerLevelSaved);
     }

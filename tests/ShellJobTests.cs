@@ -179,7 +179,7 @@ public class ShellJobTests
     public void TheExitElevatorOfAWorldsLastLevelLeadsToTheShell()
     {
         Start("World1_Level8");
-        Keys("up", "up", "up", "up", "up", "up", "up", "up", "up");
+        ToEndStar();
         Click(Player, "PlayerExitMaze");
         EngineHost.Run(4f);
         Assert.Equal("Shell", Scene);

@@ -22,9 +22,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => 0.02f;
-        public static float fixedDeltaTime => 0.02f;
         public static float time => (float)Engine.time;
-        public static int frameCount => Engine.frameCount;
     }
 
     public static class Input
@@ -55,7 +53,7 @@ namespace UnityEngine
         public static void Log(object message) => output(message?.ToString());
         public static void LogWarning(object message) => output("Warning: " + message);
         public static void LogError(object message) { errors.Add(message?.ToString()); output("Error: " + message); }
-        public static void LogException(Exception e) { errors.Add(e.ToString()); output("Exception: " + e); }
+        internal static void LogException(Exception e) { errors.Add(e.ToString()); output("Exception: " + e); }
     }
 
     // A real store: in memory, and kept in the file the host names.
@@ -85,10 +83,8 @@ namespace UnityEngine
         static void Set(string key, object value) { values[key] = value; Save(); }
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
         public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
-        public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetFloat(string key, float value) => Set(key, value);
-        public static void SetString(string key, string value) => Set(key, value);
         public static bool HasKey(string key) => values.ContainsKey(key);
         public static void DeleteKey(string key) { values.Remove(key); Save(); }
         public static void DeleteAll() { values.Clear(); Save(); }

@@ -52,7 +52,7 @@ namespace UnityEngine
         public float drag { get; set; }
         bool sleeping;
 
-        public void AddForce(Vector3 force) { velocity += force / mass * Time.fixedDeltaTime; sleeping = false; }
+        public void AddForce(Vector3 force) { velocity += force / mass * Time.deltaTime; sleeping = false; }
         public void AddForceAtPosition(Vector3 force, Vector3 position) => AddForce(force);
         public void AddRelativeForce(float x, float y, float z) => AddForce(transform.rotation * new Vector3(x, y, z));
         public void Sleep() { sleeping = true; velocity = Vector3.zero; }
@@ -67,22 +67,17 @@ namespace UnityEngine
 
     public class Collision
     {
-        public Collider collider { get; }
         public GameObject gameObject { get; }
-        public Transform transform => gameObject.transform;
         internal Collision(Collider other, Rigidbody body)
         {
-            collider = other;
             gameObject = body != null ? body.gameObject : other.gameObject;
         }
     }
 
     public struct RaycastHit
     {
-        public Collider collider { get; internal set; }
+        internal Collider collider;
         public Transform transform => collider?.transform;
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public static class Physics
@@ -126,8 +121,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public float volume { get; set; } = 1f;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
+        public void Play() { }
     }
 
     public class Animator : Behaviour

@@ -444,7 +444,7 @@ namespace UnityEngine
                 float t0 = 0, t1 = maxDistance;
                 if (!Slab(origin.x, d.x, b.min.x, b.max.x, ref t0, ref t1) || !Slab(origin.y, d.y, b.min.y, b.max.y, ref t0, ref t1) ||
                     !Slab(origin.z, d.z, b.min.z, b.max.z, ref t0, ref t1)) continue;
-                if (t0 < best) { best = t0; hit = new RaycastHit { collider = c, distance = t0, point = origin + d * t0 }; }
+                if (t0 < best) { best = t0; hit = new RaycastHit { collider = c }; }
             }
             return hit.collider != null;
         }
