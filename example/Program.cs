@@ -35,7 +35,12 @@ static class Program
                 case "left": Press(KeyCode.LeftArrow); break;
                 case "right": Press(KeyCode.RightArrow); break;
                 case "esc": Press(KeyCode.Escape); break;
-                case "enter": Press(KeyCode.Return); break;
+                case "enter":
+                    // Return is also the Submit button, as the engine's default input has it.
+                    EngineHost.Button("Submit", true);
+                    Press(KeyCode.Return);
+                    EngineHost.Button("Submit", false);
+                    break;
                 case "x": Press(KeyCode.X); break;
                 case "b": Press(KeyCode.B); break;
                 case "jump":
@@ -50,13 +55,15 @@ static class Program
                 case "click": Click(words); break;
                 case "status": break;
                 case "quit": return 0;
-                default: Console.WriteLine("Commands: up, down, left, right, jump, esc, enter, x, b, wait <seconds>, click <Component>.<Method> [arguments], status, quit"); continue;
+                default: Console.WriteLine(Usage); continue;
             }
             Status();
         }
         if (EngineHost.QuitRequested) Console.WriteLine("The game quit.");
         return 0;
     }
+
+    const string Usage = "Commands: up, down, left, right, jump, esc, enter, x, b, wait <seconds>, click <Component>.<Method> [arguments], status, quit";
 
     static string Here([CallerFilePath] string path = "") => Path.GetDirectoryName(path);
 
@@ -104,7 +111,13 @@ static class Program
         }
         Vector3 at = PlayerManager.Inst != null ? PlayerManager.Inst.transform.position : Vector3.zero;
         var target = found.OrderBy(c => Vector3.Distance(c.transform.position, at)).First();
-        var result = EngineHost.Invoke(target, parts[1], words.Skip(2).ToArray<object>());
+        object result;
+        try { result = EngineHost.Invoke(target, parts[1], words.Skip(2).ToArray<object>()); }
+        catch (MissingMethodException)
+        {
+            Console.WriteLine(parts[0] + " has no method " + parts[1] + " taking " + (words.Length - 2) + " argument(s). " + Usage);
+            return;
+        }
         if (result != null) Console.WriteLine(result);
         EngineHost.Step();
     }
@@ -126,7 +139,8 @@ static class Program
             + " | state " + (lm != null ? lm.LevelState.ToString() : "-")
             + " | pellets " + SaveManager.PlayerPelletSaved
             + (ShellManager.Inst != null ? " | continue " + ShellManager.Inst.PlayFromLevelName.text : "")
-            + (UnityEngine.Object.FindObjectOfType<ShellLevelSelect>() is ShellLevelSelect select && select.LevelStarText != null ? " | world 1 stars " + select.LevelStarText.text : "")
+            + (UnityEngine.Object.FindObjectsOfType<ShellLevelSelect>().FirstOrDefault(s => s.LevelWorld == LevelManager.LevelWorlds.World1) is ShellLevelSelect select ? " | world 1 stars " + select.LevelStarText.text : "")
+            + (UnityEngine.Object.FindObjectsOfType<ShellLevelSelect>().FirstOrDefault(s => s.LevelWorld == LevelManager.LevelWorlds.World2) is ShellLevelSelect world2 ? " | world 2 door " + (world2.WorldDoor.GetComponent<Animator>().GetBool("isDoorOpen") ? "open" : "shut") : "")
             + "]");
     }
 }

@@ -126,6 +126,29 @@ public static class Scenes
         }
     }
 
+    /// <summary>
+    /// Walls around an area: a wall piece halfway to the next grid point on every side of a node
+    /// that leads to no node, so a move there knocks the player back; two nodes side by side share
+    /// one. The sides in open are left as they are (a fling's flight, the exit walk, a hole, a
+    /// section's ends).
+    /// </summary>
+    static void Walls(IEnumerable<PathController> nodes, params (PathController node, Dir side)[] open)
+    {
+        var sides = new Dictionary<Dir, Vector3> { [Dir.Up] = Vector3.forward, [Dir.Down] = -Vector3.forward, [Dir.Left] = -Vector3.right, [Dir.Right] = Vector3.right };
+        var built = new HashSet<Vector3>();
+        foreach (var n in nodes.ToList())
+        {
+            var ways = new[] { n.UpNode, n.DownNode, n.LeftNode, n.RightNode, n.NextNode, n.PreviousNode }
+                .Where(w => w != null).Select(w => w.transform.position - n.transform.position).ToList();
+            foreach (var side in sides)
+            {
+                Vector3 at = n.transform.position + side.Value * 2;
+                if (open.Contains((n, side.Key)) || ways.Any(w => w.x * side.Value.x + w.z * side.Value.z > 0.7f * w.magnitude) || !built.Add(at)) continue;
+                SolidWall(n.name + "Wall" + side.Key, n.transform.parent, at.x, at.z, side.Value.x != 0 ? 1 : 3, side.Value.z != 0 ? 1 : 3);
+            }
+        }
+    }
+
     static LevelManager Level(LevelManager.LevelTypes type, int world, int level)
     {
         var g = Obj("LevelManager");
@@ -162,8 +185,10 @@ public static class Scenes
         var g = Obj("Player", null, start.transform.position.x, start.transform.position.z);
         Add<Animator>(g);
         Add<AudioSource>(g).volume = 0.8f;
-        Add<Rigidbody>(g).drag = 2;
+        Add<Rigidbody>(g).drag = 10;
         var pm = Add<PlayerManager>(g);
+        pm.MoveSpeed = 4;
+        pm.SlowSpeed = 2;
         pm.PlayerCamera = Add<CameraController>(cam);
         Box(Child("PlayerCollision", g.transform), 0.8f, false, "PlayerCollision");
         pm.ObjectToSpin = Child("Spin", g.transform);
@@ -230,6 +255,14 @@ public static class Scenes
         C.SafeNodeColor = color;
         E.IsLocked = true;
 
+        // S: a FlowThru lane to the right; W1 carries on to W2, and moving back from W2 carries
+        // on through W1 to S.
+        var W1 = m.Node("W1", 4, 0, NodeType.FlowThru);
+        var W2 = m.Node("W2", 8, 0);
+        S.RightNode = W1; W2.LeftNode = W1;
+        W1.NextNode = W2; W1.PreviousNode = S;
+        W2.BackDirection = Dir.Left;
+
         // A: paint to the right, the permanent-aura ball to the left.
         var PB = m.Node("PB", 4, 4); Map.Link(A, Dir.Right, PB);
         var PA = m.Node("PA", -4, 4); Map.Link(A, Dir.Left, PA);
@@ -269,7 +302,10 @@ public static class Scenes
             f.SafeNodeActive = true;
             f.SafeNodeColor = color;
             f.FlingAngle = 0;
+            f.FlingPower = 60;
             f.SpawnPellet = false;
+            // Locked: the player leaves a fling node by its links or by the launch.
+            f.IsLocked = true;
         }
         FL.FlingDirection = Dir.Right;
         FL2.FlingDirection = Dir.Left;
@@ -342,10 +378,15 @@ public static class Scenes
         ring.ObjectColor = color;
         ring.DelayEnd = true;
         ring.DelayTimeEnd = 0.5f;
+        // The ring's touch box is on its pulse, which its defeat hides.
+        var pulse = Box(Add<EnemyRingCollision>(Obj("RingCollision", ring.transform, -4, 32)), 0.6f);
+        ring.MainFx = new[] { Add<ParticleSystem>(pulse.gameObject) };
         Fill(ring, 1, "ColliderObject");
-        Box(Add<EnemyRingCollision>(Obj("RingCollision", ring.transform, -4, 32)), 0.6f);
+        // The laser's touch box is on its beam across the lane, which its defeat hides; its own
+        // box is the emitter's, behind the wall above the lane.
         var laser = Enemy("EnemyLaser", null, -8, 32, color, global::Enemy.EnemyTypes.Laser);
-        laser.LaserList = new[] { Add<ParticleSystem>(Child("Laser", laser.transform)) };
+        laser.GetComponent<BoxCollider>().center = new Vector3(0, 0, 2.4f);
+        laser.LaserList = new[] { Add<ParticleSystem>(Box(Obj("Laser", laser.transform, -8, 32), 0.8f, true, "Enemy").gameObject) };
         var spawner = Enemy("EnemySpawner", null, -12, 40, color, global::Enemy.EnemyTypes.Spawner);
         spawner.GetComponent<BoxCollider>().enabled = false;
         spawner.SpawnerBoxes = new[] { Obj("SpawnerStart", spawner.transform, -12, 40), Obj("SpawnerEnd", spawner.transform, -12, 24) };
@@ -358,8 +399,11 @@ public static class Scenes
         // X: the end star; XE: the exit elevator the exit cinematic walks the player to.
         var star = Fill(Box(Add<StarController>(Obj("EndStar", null, 0, 36)), 1f), 1);
         star.Type = StarController.StarTypes.EndStar;
+        star.UltraStar.SetActive(false);
         var exit = Elevator("ExitElevator", null, 0, 40);
         exit.LoadIntoLevel = true;
+        Obj("EnterMarker", null, 0, -4, "EnterMaze");
+        Walls(m.Nodes.Values.Where(n => n != D), (FL, Dir.Right), (FL2, Dir.Left), (F, Dir.Right), (X, Dir.Up), (XE, Dir.Down));
         Landing(S);
         Player(S, color);
     }
@@ -404,12 +448,14 @@ public static class Scenes
         pause.Ground.GroundMesh = Mesh(ground);
         Add<GroundTextureTile>(ground);
         pause.WallsToColorMatch = new[] { SolidWall("PauseWall", null, 100, 3, 8, 1) };
+        Walls(room.Nodes.Values);
         Fill(pause, 2, "OptionsBase");
 
         var hudObject = Obj("HUD");
         var hud = Add<HudManager>(hudObject);
         hud.GUIPause = pause;
         hud.GUIHud = Fill(Add<GUIHud>(Child("GUIHud", hudObject.transform)), 3);
+        hud.GUIHud.healthFillSpeed = 10;
         hud.DebugText = Add<Text>(Child("DebugText", hudObject.transform));
         var end = Add<GUIEndLevel>(Obj("GUIEndLevel"));
         Fill(end, 2);
@@ -457,7 +503,8 @@ public static class Scenes
             var node = m.Node("Shop" + (i + 1), 4 * (i + 1), 0, NodeType.Intersection, null, false);
             Map.Link(last, Dir.Right, node);
             last = node;
-            var t = Box(Add<ShellActionTrigger>(Obj("ShopTrigger" + (i + 1), shop.transform, 4 * (i + 1), 0)), 1f);
+            // Walk-in: the trigger stands on the way to the node, where the player walks through.
+            var t = Box(Add<ShellActionTrigger>(Obj("ShopTrigger" + (i + 1), shop.transform, 4 * (i + 1) - 2, 0)), 1f);
             (t.ShopActionType, t.ActivateAction, t.playerShape, t.CostAmount) = actions[i];
         }
         shop.PlayerShapes = new[] { PlayerManager.PlayerShapes.Cube, PlayerManager.PlayerShapes.Sphere }.Select(s =>
@@ -489,6 +536,13 @@ public static class Scenes
             star.UltraStar.SetActive(false);
         }
         Fill(select, 8, "LevelStars", "WorldDoor", "WorldDoorWall");
+        var select2 = Add<ShellLevelSelect>(Obj("World2Select", null, 0, 8));
+        select2.LevelWorld = LevelManager.LevelWorlds.World2;
+        select2.WorldDoor = Child("WorldDoor", select2.transform).transform;
+        Add<Animator>(select2.WorldDoor.gameObject);
+        select2.WorldDoorWall = Wall(Add<WallController>(Child("WorldDoorWall", select2.transform)));
+        Fill(select2, 8, "LevelStars", "WorldDoor", "WorldDoorWall");
+        Walls(m.Nodes.Values);
 
         var manager = Add<ShellManager>(Obj("ShellManager"));
         manager.Shell_Shop = shop;
@@ -534,7 +588,8 @@ public static class Scenes
         exit.LoadCustomWorld = 1;
         exit.LoadCustomLevel = 1;
         // The star that turns ultra at 100%, out of the player's reach.
-        Fill(Add<StarController>(Obj("EndStar", null, 8, 12)), 1);
+        Fill(Add<StarController>(Obj("EndStar", null, 8, 12)), 1).UltraStar.SetActive(false);
+        Walls(m.Nodes.Values);
         Landing(S);
         Player(S, 0);
     }
@@ -562,7 +617,7 @@ public static class Scenes
         s.PathList = new List<PathController> { a, b, c, d }.Distinct().ToList();
         foreach (var n in s.PathList) n.BackDirection = Dir.Down;
         s.HunterSpawnNode = a;
-        var wall = SolidWall("Wall", g.transform, x0 + 2.5f, 0, 1, 1);
+        Walls(s.PathList, (a, Dir.Down), (d, Dir.Up));
         if (spawner) Box(Add<LevelSectionSpawner>(Obj("Spawner", g.transform, x1, 8)), 1f);
         g.SetActive(active);
         return s;
@@ -580,6 +635,7 @@ public static class Scenes
         };
         m.Paths.PathStartNode = lm.StartLevelSection.PathStart;
         lm.StartLevelSection.PathStart.tag = "StartMaze";
+        SolidWall("StartWall", lm.StartLevelSection.transform, 0, -2, 3, 1);
         lm.StartLevelSection.PathStart.SafeNodeActive = true;
     }
 
@@ -593,7 +649,10 @@ public static class Scenes
         var m = Paths();
         Sections(lm, m, false);
         lm.EndLevelSection = Section(m, "EndSection", LevelSection.EndLocations.Middle, LevelSection.EndLocations.Middle, true);
+        SolidWall("EndWall", lm.EndLevelSection.transform, 0, 10, 3, 1);
         var exit = Elevator("BossExit", lm.EndLevelSection.transform, 0, 8);
+        // The star that turns ultra at 100%, out of the player's reach.
+        Fill(Add<StarController>(Obj("EndStar", null, 8, 20)), 1).UltraStar.SetActive(false);
         exit.LoadIntoLevel = true;
         exit.LoadCustomWorld = -1;
         var portal = Elevator("BossPortal", null, 20, 0);

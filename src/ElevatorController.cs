@@ -120,7 +120,9 @@ public class ElevatorController : MonoBehaviour
 				}
 				// WorldId is 1-based while AllWorldData is 0-based, hence the -1.
 				AnalyticsEvent.LevelQuit(GameManager.Inst.AllWorldData[(int)LevelManager.Inst.LevelWorldId-1].WorldName+" "+LevelManager.Inst.LevelId.ToString(), null);
-				SaveManager.PlayerTimeSaved += LevelManager.Inst.LevelTimer;
+				// ExitMaze has added the time of a level that ended; leaving from the pause room adds it here.
+				if (LevelManager.Inst.LevelState != LevelManager.LevelStates.End)
+					SaveManager.PlayerTimeSaved += LevelManager.Inst.LevelTimer;
 			}
 			else
 			{

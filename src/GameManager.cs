@@ -1,6 +1,8 @@
 using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using BeautifyEffect;
+using DarkTonic.MasterAudio;
 
 /// <summary>
 /// Game-wide singleton that outlives scene loads. Holds the build type, the world table and the
@@ -80,6 +82,31 @@ public class GameManager : MonoBehaviour
 
         _instance = this;
         DontDestroyOnLoad(gameObject);
+        // The options saved by ShellOptions apply when the game starts; a missing key leaves the
+        // default. Quality is set here, before ShellOptions.SetUp saves the level it finds.
+        if (PlayerPrefs.HasKey("QualityStatus"))
+            QualitySettings.SetQualityLevel(PlayerPrefs.GetInt("QualityStatus"), true);
+        SceneManager.sceneLoaded += applyBloom;
+    }
+
+    void Start()
+    {
+        if (PlayerPrefs.GetInt("Music", 1) < 1)
+            MasterAudio.MuteAllPlaylists();
+
+        if (PlayerPrefs.GetInt("SoundFx", 1) < 1)
+        {
+            MasterAudio.MuteBus("Player");
+            MasterAudio.MuteBus("Game");
+            MasterAudio.MuteBus("UI");
+        }
+    }
+
+    void applyBloom(Scene scene, LoadSceneMode mode)
+    {
+        Beautify beautify = FindObjectOfType<Beautify>();
+        if (beautify != null)
+            beautify.bloom = PlayerPrefs.GetInt("Bloom", 1) > 0;
     }
 
     /// <summary>

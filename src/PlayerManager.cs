@@ -1144,13 +1144,13 @@ public class PlayerManager : MonoBehaviour
         float t = 0f;
         Vector3 start = transform.position;
         Vector3 end = transf.transform.position;
-        // Eases onto the landing node over about one second, one step a frame.
+        // The whole loop runs in one frame without yielding, so only the final snap to the landing
+        // position can be seen.
         while (t < 1)
         {
             Vector3 newPos = new Vector3(Mathf.SmoothStep(start.x, end.x, t), Mathf.SmoothStep(start.y, end.y, t), Mathf.SmoothStep(start.z, end.z, t));
             transform.position = newPos;
             t += Time.deltaTime;
-            yield return null;
         }
 
         transform.position = transf.transform.position;

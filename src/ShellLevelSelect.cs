@@ -36,7 +36,8 @@ public class ShellLevelSelect : MonoBehaviour {
     public void SetUpWorld()
     {
         // World1 always counts as unlocked. If its level 1 state is below 1, initial world data is
-        // written first.
+        // written first. Worked out afresh each time, so a reset save shuts the door again.
+        worldUnlocked = false;
         if (LevelWorld == LevelManager.LevelWorlds.World1)
         {
             if (SaveManager.GetLevelState(1, 1) < 1)

@@ -30,6 +30,11 @@ public class LevelJobTests
     public void MovingFollowsLinksStopsAtLockedNodesAndSpeedsUpPerDirection()
     {
         Start("World1_Level1");
+        // W1 is a FlowThru node: it carries on to W2, and moving back carries on to S.
+        Keys("right");
+        Assert.Equal("W2", Node);
+        Keys("left");
+        Assert.Equal("S", Node);
         Keys("up");
         Assert.Equal("A", Node);
         // A's upward speed is doubled, so the next node is reached in about half a second.
@@ -67,6 +72,7 @@ public class LevelJobTests
     public void PelletsAtFullDiscoveryShowTheUltraEndStar()
     {
         Start("World1_Level1");
+        Assert.False(Find<StarController>("EndStar").UltraStar.activeSelf);
         LevelManager.Inst.DiscoverAmount = 100;
         Keys("jump");
         Assert.True(Player.Player100FX.isPlaying);
@@ -125,6 +131,28 @@ public class LevelJobTests
     }
 
     [Fact]
+    public void ADefeatedLaserComesBackWhileADefeatedRingStaysDown()
+    {
+        Start("World1_Level1");
+        Keys("up", "right", "left", "up", "up", "up", "up", "up", "up", "up", "left", "left");
+        Assert.False(Find<EnemyRing>().MainFx[0].gameObject.activeSelf);
+        int defeats = SaveManager.PlayerEnemiesSaved;
+        Keys("right");
+        EngineHost.Run(2f);
+        Keys("left");
+        Assert.Equal(defeats + 1, SaveManager.PlayerEnemiesSaved);
+        Keys("right", "right");
+        EngineHost.Run(40f);
+        Assert.Equal(-1, Player.currentColorId);
+        Keys("left");
+        Assert.Equal("K", Node);
+        Assert.Equal(0, SaveManager.PlayerDeathsSaved);
+        Keys("left");
+        Assert.Equal(1, SaveManager.PlayerDeathsSaved);
+        Assert.Equal("C", Node);
+    }
+
+    [Fact]
     public void WithoutTheAuraTheEnemyKillsAndThePlayerRespawnsAtTheLastSafeNode()
     {
         Start("World1_Level1");
@@ -151,18 +179,20 @@ public class LevelJobTests
     public void LosingEveryHitPointRestartsTheLevelThroughTheDeathSequence()
     {
         Start("World1_Level1");
-        Player.PlayerDie();
+        Keys("up", "up", "right");
         Assert.Equal(2, Player.PlayerHitPoints);
         Assert.Equal(2, HudManager.Inst.GUIHud.HitPointFills.Count(f => f.gameObject.activeSelf && f.value == 1));
-        Assert.True(Within(2f, () => Player.PlayerHitPoints == 3));
-        Settle();
-        Player.PlayerHitPoints = 0;
-        Player.PlayerDie();
-        Assert.True(LoadingManager.Inst.DeathScreenObject.activeSelf);
+        Assert.True(Within(11f, () => Player.PlayerHitPoints == 3));
+        Keys("up", "up", "right", "up", "up", "right", "up", "up", "right", "up", "up");
+        Assert.Equal(0, Player.PlayerHitPoints);
+        EngineHost.Key(KeyCode.RightArrow, true);
+        EngineHost.Step();
+        EngineHost.Key(KeyCode.RightArrow, false);
+        Assert.True(Within(1f, () => LoadingManager.Inst.DeathScreenObject.activeSelf));
         EngineHost.Run(2f);
         Assert.False(LoadingManager.Inst.DeathScreenObject.activeSelf);
         Assert.Equal(3, Player.PlayerHitPoints);
-        Assert.Equal(2, SaveManager.PlayerDeathsSaved);
+        Assert.Equal(5, SaveManager.PlayerDeathsSaved);
     }
 
     [Fact]
@@ -193,7 +223,12 @@ public class LevelJobTests
     public void TheHunterFollowsThePlayersPathAndCatchingSendsBothToTheCheckpoint()
     {
         Start("World1_Level1");
-        Keys("up", "up", "up", "left");
+        // EB lies beyond the hunter's view radius.
+        Keys("up", "up", "left");
+        EngineHost.Run(1f);
+        Assert.False(PathManager.Inst.isRecording);
+        Assert.Equal(new Vector3(-8, 0, 12), Find<EnemyHunter>().transform.position);
+        Keys("right", "up", "left");
         Assert.True(PathManager.Inst.isRecording);
         Keys("left");
         Assert.Equal(1, SaveManager.PlayerDeathsSaved);
@@ -212,13 +247,16 @@ public class LevelJobTests
         Assert.Equal(PathController.PathNodeTypes.SafeNode, C.NodeType);
         Assert.True(C.SafeNodeObject.GetComponent<SafeNode>().isActive);
         Assert.False(PathManager.Inst.PathList[0].SafeNodeObject.GetComponent<SafeNode>().isActive);
+        Assert.Equal(Color.white, C.SafeNodeObject.GetComponent<SafeNode>().SafeNodeIcon.material.GetColor("_TintColor"));
+        Assert.Equal(LevelManager.Inst.LevelFXColors[0], PathManager.Inst.PathList[0].SafeNodeObject.GetComponent<SafeNode>().SafeNodeIcon.material.GetColor("_TintColor"));
     }
 
     [Fact]
     public void AFlingLaunchesThePlayerOntoTheNextFlingNode()
     {
         Start("World1_Level1");
-        Keys("up", "up", "up", "right");
+        Keys("up", "up", "up", "right", "up");
+        Assert.Equal(new Vector3(4, 0, 12), Player.transform.position);
         Assert.True(Player.PlayerFlingMode);
         Assert.True(LoadingManager.Inst.LaunchButton.activeSelf);
         Keys("jump");
@@ -242,6 +280,9 @@ public class LevelJobTests
     public void AWallKnocksThePlayerBackToTheNodeAndTakesTheDetectorsColour()
     {
         Start("World1_Level1");
+        Keys("down");
+        Assert.Equal("S", Node);
+        Assert.True(Vector3.Distance(Vector3.zero, Player.transform.position) < 0.01f);
         Keys("up", "up", "up", "up");
         Assert.Equal("Red", Find<WallController>("Wall").ColorObject.GetComponent<MeshRenderer>().material.name);
         Keys("right");
@@ -323,8 +364,7 @@ public class LevelJobTests
         Assert.Equal("T3", Node);
         EngineHost.Run(2f);
         Keys("down");
-        EngineHost.Run(3f);
-        Settle();
+        Assert.Equal("T1", Node);
         Assert.Equal(new Vector3(4, 0, 32), Player.transform.position);
         NoErrors();
     }
@@ -333,7 +373,7 @@ public class LevelJobTests
     public void PauseShowsThePauseRoomAndItsExitElevatorLeadsToTheShell()
     {
         Start("World1_Level1");
-        Keys("up", "esc");
+        Keys("up", "enter");
         Assert.Equal(LevelManager.LevelStates.Pause, LevelManager.Inst.LevelState);
         float timer = LevelManager.Inst.LevelTimer;
         EngineHost.Run(1f);
@@ -358,8 +398,6 @@ public class LevelJobTests
     {
         Start("World1_Level1");
         Keys("up", "esc", "right");
-        EngineHost.Run(2f);
-        Settle();
         Assert.Equal(LevelManager.LevelStates.Playing, LevelManager.Inst.LevelState);
         Assert.Equal("A", Node);
         Assert.False(HudManager.Inst.GUIPause.gameObject.activeSelf);
@@ -431,6 +469,9 @@ public class LevelJobTests
         Assert.Equal(lm.LevelSectionTotal, chained);
         Assert.Equal(section.ExitLocation, lm.EndLevelSection.EnterLocation);
         Assert.Equal(new Vector3(24, 0, 8), Find<BossController>().transform.position);
+        LevelManager.Inst.DiscoverAmount = 100;
+        Keys("jump");
+        Assert.True(Find<StarController>().UltraStar.activeSelf);
         NoErrors();
     }
 

@@ -40,6 +40,8 @@ public class LibraryAndEditorTests
     public void TheInspectorButtonsMoveThePlayerSetAurasAndRebuildLists()
     {
         Start("World1_Level1");
+        Click(Player, "PlayerToEnter");
+        Assert.Equal(new Vector3(0, 0, -4), Player.transform.position);
         Click(Player, "PlayerToEnd");
         Assert.Equal(new Vector3(0, 0, 36), Player.transform.position);
         Click(Player, "PlayerToStart");
@@ -79,6 +81,18 @@ public class LibraryAndEditorTests
         Assert.Equal(new Vector3(0.5f, 0f, 20.5f), tile.transform.localPosition);
         Assert.Equal(new Vector3(2f, 1f, 4f), texture.transform.localScale);
         NoErrors();
+    }
+
+    [Fact]
+    public void TheSceneViewDrawsTheEditOnlyGizmos()
+    {
+        Start("Shell");
+        Object.Destroy(Find<ShellActionTrigger>().GetComponent<BoxCollider>());
+        EngineHost.Step();
+        EngineHost.Playing = false;
+        EngineHost.DrawGizmos();
+        // The shop trigger's edit-only gizmo ran: it needs the BoxCollider just removed.
+        Assert.Contains(EngineHost.Errors, e => e.Contains("ShellActionTrigger.OnDrawGizmos"));
     }
 
     [Fact]

@@ -14,9 +14,10 @@ static class Play
 {
     public static readonly List<string> Log = new List<string>();
 
-    public static void Start(string scene, System.Action beforeLoad = null)
+    public static void Start(string scene, System.Action beforeLoad = null, string prefsFile = null)
     {
         EngineHost.Reset(1);
+        if (prefsFile != null) EngineHost.PrefsFile = prefsFile;
         Log.Clear();
         EngineHost.Output = Log.Add;
         Scenes.Register();
@@ -27,19 +28,22 @@ static class Play
     }
 
     /// <summary>
-    /// Each word an arrow key ("up", "down", "left", "right"), "jump" or "esc": held one frame,
-    /// then the frames run until the player may move again.
+    /// Each word an arrow key ("up", "down", "left", "right"), "jump", "esc", "enter" (Return and
+    /// the Submit button), "x" or "b": held one frame, then the frames run until the player may
+    /// move again.
     /// </summary>
     public static void Keys(params string[] words)
     {
         foreach (var w in words)
         {
             if (w == "jump") EngineHost.Button("Jump", true);
-            var key = w switch { "up" => KeyCode.UpArrow, "down" => KeyCode.DownArrow, "left" => KeyCode.LeftArrow, "right" => KeyCode.RightArrow, "esc" => KeyCode.Escape, "x" => KeyCode.X, "b" => KeyCode.B, _ => KeyCode.None };
+            if (w == "enter") EngineHost.Button("Submit", true);
+            var key = w switch { "enter" => KeyCode.Return, "up" => KeyCode.UpArrow, "down" => KeyCode.DownArrow, "left" => KeyCode.LeftArrow, "right" => KeyCode.RightArrow, "esc" => KeyCode.Escape, "x" => KeyCode.X, "b" => KeyCode.B, _ => KeyCode.None };
             EngineHost.Key(key, true);
             EngineHost.Step();
             EngineHost.Key(key, false);
             EngineHost.Button("Jump", false);
+            EngineHost.Button("Submit", false);
             Settle();
         }
     }

@@ -106,18 +106,15 @@ public class RuleTests
     }
 
     [Fact]
-    public void TheLandingEasesThePlayerOntoTheFlingNode()
+    public void ARespawnOnAFlingNodeLandsBeforeControlReturns()
     {
         Start("World1_Level1");
-        Keys("up", "up", "up", "right");
-        EngineHost.Button("Jump", true);
-        EngineHost.Step();
-        EngineHost.Button("Jump", false);
-        Assert.True(Within(2f, () => Player.playerRigidBody.velocity == Vector3.zero));
-        EngineHost.Step(10);
-        Assert.True(Player.transform.position.x < 15.9f);
-        Settle();
-        Assert.Equal(16f, Player.transform.position.x);
+        Keys("up", "up", "up", "right", "jump", "down");
+        Player.PlayerDie();
+        EngineHost.Run(1.5f);
+        Keys("down");
+        Assert.Equal("FB", Node);
+        Assert.Equal(new Vector3(16, 0, 8), Player.transform.position);
     }
 
     [Fact]

@@ -32,8 +32,9 @@ public class ShellJobTests
             SaveManager.SetWorldData(1, 2, 1);
             SaveManager.SetSurvivalDistance(1, 42);
         });
-        var select = Find<ShellLevelSelect>();
+        var select = Find<ShellLevelSelect>("World1Select");
         Assert.True(select.WorldDoor.GetComponent<Animator>().GetBool("isDoorOpen"));
+        Assert.False(Find<ShellLevelSelect>("World2Select").WorldDoor.GetComponent<Animator>().GetBool("isDoorOpen"));
         Assert.Equal("1/8", select.LevelStarText.text);
         Assert.Equal("1/8", select.DiscoverStarText.text);
         Assert.Equal("42M", select.SurvivalDistanceText.text);
@@ -84,6 +85,25 @@ public class ShellJobTests
     }
 
     [Fact]
+    public void TheSavedOptionsApplyWhenTheGameStartsAgain()
+    {
+        string save = System.IO.Path.GetTempFileName();
+        Start("Shell", null, save);
+        var options = ShellManager.Inst.Shell_Options;
+        Click(options, "AdjustQuality");
+        Click(options, "AdjustBloom");
+        Click(options, "ToggleMusic");
+        Click(options, "ToggleSoundFx");
+        Start("Shell", null, save);
+        System.IO.File.Delete(save);
+        Assert.Equal("Very High", ShellManager.Inst.Shell_Options.QualityText.text);
+        Assert.Equal(4, PlayerPrefs.GetInt("QualityStatus"));
+        Assert.False(Find<BeautifyEffect.Beautify>().bloom);
+        Assert.True(DarkTonic.MasterAudio.MasterAudio.PlaylistsMuted);
+        Assert.Equal(new[] { "Player", "Game", "UI" }, DarkTonic.MasterAudio.MasterAudio.muted);
+    }
+
+    [Fact]
     public void TheMuseumShowsAWorldChosenByItsColourCube()
     {
         Start("Shell", () => SaveManager.SetWorldData(1, 1, 2, 3, 100, 500));
@@ -105,7 +125,10 @@ public class ShellJobTests
             SaveManager.PlayerStarsSaved = 5;
             SaveManager.PlayerLevelSaved = 23;
             SaveManager.SetWorldData(1, 2, 2, 1);
+            SaveManager.SetWorldData(2, 1, 1);
         });
+        var door = Find<ShellLevelSelect>("World2Select").WorldDoor.GetComponent<Animator>();
+        Assert.True(door.GetBool("isDoorOpen"));
         var stats = ShellManager.Inst.Shell_PlayerStats;
         Assert.Equal("5", stats.PlayerStars.text);
         Click(stats, "ResetPlayer");
@@ -114,7 +137,8 @@ public class ShellJobTests
         Assert.Equal("0", stats.PlayerStars.text);
         Assert.Equal(0, SaveManager.GetLevelState(1, 2));
         Assert.Equal(1, SaveManager.GetLevelState(1, 1));
-        Assert.Equal("0/8", Find<ShellLevelSelect>().LevelStarText.text);
+        Assert.Equal("0/8", Find<ShellLevelSelect>("World1Select").LevelStarText.text);
+        Assert.False(door.GetBool("isDoorOpen"));
         Assert.Equal("Red 01", ShellManager.Inst.PlayFromLevelName.text);
         Assert.False(stats.ConfirmMenu.activeSelf);
         NoErrors();
@@ -125,13 +149,15 @@ public class ShellJobTests
     {
         Start("Shell", () => SaveManager.PlayerPelletSaved = 200);
         Keys("right");
+        EngineHost.Run(3f);
         Assert.Equal(1, SaveManager.PlayerAuraTimeLevelSaved);
+        Assert.Equal(190, SaveManager.PlayerPelletSaved);
         Keys("right", "right", "right", "right");
         Assert.Equal(0, SaveManager.PlayerAuraTimeLevelSaved);
         Assert.True(SaveManager.PlayerSpinOnSaved);
         Assert.True(Player.ObjectToSpin.GetComponent<ObjectSpin>().enabled);
         Assert.True(SaveManager.PlayerColorOnSaved);
-        Assert.Same(Player.AddColorMaterial, Player.playerShape.AddColorMeshes[0].material);
+        Assert.Equal(Player.AddColorMaterial.name, Player.playerShape.AddColorMeshes[0].material.name);
         Assert.True(SaveManager.RainbowAuraOnSaved);
         Assert.Equal(100, SaveManager.PlayerPelletSaved);
         Assert.Equal("100", ShellManager.Inst.Shell_Overlay.PelletCount.text);
@@ -180,9 +206,12 @@ public class ShellJobTests
     {
         Start("World1_Level8");
         ToEndStar();
+        float time = LevelManager.Inst.LevelTimer;
         Click(Player, "PlayerExitMaze");
         EngineHost.Run(4f);
         Assert.Equal("Shell", Scene);
+        // The level's time is added once, by the level's exit.
+        Assert.Equal(time, SaveManager.PlayerTimeSaved, 3);
     }
 
     [Fact]

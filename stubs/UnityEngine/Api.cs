@@ -107,7 +107,7 @@ namespace UnityEngine
     public static class QualitySettings
     {
         public static string[] names { get; } = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
-        static int level = 3;
+        internal static int level = 3;
         public static int GetQualityLevel() => level;
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = Math.Clamp(index, 0, names.Length - 1);
     }

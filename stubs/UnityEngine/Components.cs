@@ -43,6 +43,22 @@ namespace UnityEngine
         public float height { get; set; } = 2f;
         internal override Vector3 Center => center;
         internal override Vector3 Size => new Vector3(radius * 2, Math.Max(height, radius * 2), radius * 2);
+
+        // Upright: within its height, it reaches what lies within its radius of its axis.
+        internal bool Reaches(Collider other)
+        {
+            Vector3 s = transform.lossyScale, c = transform.position + transform.rotation * Vector3.Scale(s, Center);
+            float r = radius * Math.Max(Math.Abs(s.x), Math.Abs(s.z));
+            var b = other.Bounds();
+            if (other is CapsuleCollider o)
+            {
+                Vector3 os = o.transform.lossyScale;
+                r += o.radius * Math.Max(Math.Abs(os.x), Math.Abs(os.z));
+                b.min = b.max = (b.min + b.max) / 2;
+            }
+            float dx = Math.Max(Math.Max(b.min.x - c.x, c.x - b.max.x), 0), dz = Math.Max(Math.Max(b.min.z - c.z, c.z - b.max.z), 0);
+            return dx * dx + dz * dz < r * r;
+        }
     }
 
     public class Rigidbody : Component
@@ -89,6 +105,7 @@ namespace UnityEngine
     public class Material : Object
     {
         internal readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        internal Renderer owner;
         public void SetColor(string property, Color color) => values[property] = color;
         public Color GetColor(string property) => values.TryGetValue(property, out var v) ? (Color)v : default;
         public void SetTextureScale(string property, Vector2 scale) => values[property + "_ST.scale"] = scale;
@@ -99,8 +116,24 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
+        Material own;
         public bool enabled { get; set; } = true;
-        public Material material { get; set; }
+
+        // Each renderer's material is its own: one it doesn't own yet is copied on first use.
+        public Material material
+        {
+            get
+            {
+                if (own != null && own.owner != this)
+                {
+                    var copy = new Material { name = own.name, owner = this };
+                    foreach (var kv in own.values) copy.values[kv.Key] = kv.Value;
+                    own = copy;
+                }
+                return own;
+            }
+            set => own = value;
+        }
     }
 
     public class MeshRenderer : Renderer { }

@@ -153,7 +153,8 @@ namespace UnityEngine
         internal static object Send(Component c, string message, bool force = false, params object[] args)
         {
             if (c.destroyed || (!force && c.go.pendingDestroy)) return null;
-            if (!playing && !c.GetType().IsDefined(typeof(ExecuteInEditMode), true)) return null;
+            // In edit mode only [ExecuteInEditMode] behaviours run; the editor draws every behaviour's gizmos.
+            if (!playing && !message.StartsWith("OnDrawGizmos") && !c.GetType().IsDefined(typeof(ExecuteInEditMode), true)) return null;
             var m = FindMethod(c.GetType(), message, args.Length);
             if (m == null) return null;
             try { return m.Invoke(c, args); }
@@ -412,7 +413,7 @@ namespace UnityEngine
                     Collider a = cols[i], b = cols[j];
                     Rigidbody ra = bodies[a], rb = bodies[b];
                     if ((ra == null && rb == null) || (ra != null && ra == rb)) continue;
-                    if (!a.Bounds().Overlaps(b.Bounds())) continue;
+                    if (!a.Bounds().Overlaps(b.Bounds()) || (a is CapsuleCollider ca && !ca.Reaches(b)) || (b is CapsuleCollider cb && !cb.Reaches(a))) continue;
                     now.Add((a, b));
                     if (touching.Contains((a, b))) continue;
                     bool trigger = a.isTrigger || b.isTrigger;

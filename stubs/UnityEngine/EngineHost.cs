@@ -18,6 +18,9 @@ namespace UnityEngine
             Debug.errors.Clear();
             Application.quit = false;
             Random.rng = new System.Random(seed);
+            QualitySettings.level = 3;
+            DarkTonic.MasterAudio.MasterAudio.muted.Clear();
+            DarkTonic.MasterAudio.MasterAudio.PlaylistsMuted = DarkTonic.MasterAudio.MasterAudio.PlaylistsPaused = false;
         }
 
         public static void RegisterScene(string name, Action builder) => Engine.scenes[name] = builder;
