@@ -1,6 +1,6 @@
 // Stand-ins for outside libraries that can't be had here: Sirenix.OdinInspector (inspector
 // attributes, no behaviour), DarkTonic.MasterAudio (plays nothing; keeps the muted and paused state
-// it is told and logs what it is asked to play), TMPro's text and input validator base, and
+// it is told and logs what it is asked to play or mute), TMPro's text and input validator base, and
 // BeautifyEffect (a behaviour with bloom).
 using System;
 using System.Collections.Generic;
@@ -39,11 +39,11 @@ namespace DarkTonic.MasterAudio
         static void Play(string sound) => Debug.Log("Sound: " + sound);
         public static void PlaySoundAndForget(string sType, float volumePercentage = 1f) => Play(sType);
         public static void PlaySound(string sType) => Play(sType);
-        public static void MuteAllPlaylists() => PlaylistsMuted = true;
+        public static void MuteAllPlaylists() { PlaylistsMuted = true; Debug.Log("Muted: playlists"); }
         public static void UnmuteAllPlaylists() => PlaylistsMuted = false;
         public static void PauseAllPlaylists() => PlaylistsPaused = true;
         public static void UnpauseAllPlaylists() => PlaylistsPaused = false;
-        public static void MuteBus(string busName) => muted.Add(busName);
+        public static void MuteBus(string busName) { muted.Add(busName); Debug.Log("Muted: bus " + busName); }
         public static void UnmuteBus(string busName, bool stopPlaylistIfNotMuted) => muted.Remove(busName);
     }
 }
