@@ -188,7 +188,6 @@ public static class Scenes
         Add<Rigidbody>(g).drag = 10;
         var pm = Add<PlayerManager>(g);
         pm.MoveSpeed = 4;
-        pm.SlowSpeed = 2;
         pm.PlayerCamera = Add<CameraController>(cam);
         Box(Child("PlayerCollision", g.transform), 0.8f, false, "PlayerCollision");
         pm.ObjectToSpin = Child("Spin", g.transform);
@@ -651,10 +650,10 @@ public static class Scenes
         lm.EndLevelSection = Section(m, "EndSection", LevelSection.EndLocations.Middle, LevelSection.EndLocations.Middle, true);
         SolidWall("EndWall", lm.EndLevelSection.transform, 0, 10, 3, 1);
         var exit = Elevator("BossExit", lm.EndLevelSection.transform, 0, 8);
-        // The star that turns ultra at 100%, out of the player's reach.
-        Fill(Add<StarController>(Obj("EndStar", null, 8, 20)), 1).UltraStar.SetActive(false);
         exit.LoadIntoLevel = true;
         exit.LoadCustomWorld = -1;
+        // The star that turns ultra at 100%, out of the player's reach.
+        Fill(Add<StarController>(Obj("EndStar", null, 8, 20)), 1).UltraStar.SetActive(false);
         var portal = Elevator("BossPortal", null, 20, 0);
         var pair = Elevator("BossPortalPair", null, 20, 8);
         portal.TeleportTo = pair;
