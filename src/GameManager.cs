@@ -106,7 +106,10 @@ public class GameManager : MonoBehaviour
     {
         Beautify beautify = FindObjectOfType<Beautify>();
         if (beautify != null)
+        {
             beautify.bloom = PlayerPrefs.GetInt("Bloom", 1) > 0;
+            beautify.enabled = QualitySettings.GetQualityLevel() > 1;
+        }
     }
 
     /// <summary>

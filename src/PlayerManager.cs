@@ -940,8 +940,9 @@ public class PlayerManager : MonoBehaviour
 
             PathManager.Inst.currentPathNodeId = PathManager.Inst.lastSafeNodeId;
 
-            // Respawning on a fling node turns fling mode back on for that node.
-            if (PathManager.Inst.PathList[PathManager.Inst.currentPathNodeId].NodeType == PathController.PathNodeTypes.Fling)
+            // Respawning on a fling node turns fling mode back on for that node. A hunter's catch
+            // respawns at the checkpoint instead.
+            if (!playerIsHunted && PathManager.Inst.PathList[PathManager.Inst.currentPathNodeId].NodeType == PathController.PathNodeTypes.Fling)
             {
                 PathManager.Inst.PathList[PathManager.Inst.currentPathNodeId].FlingNodeObject.GetComponent<FlingNode>().StartFlingMode(true);
             }

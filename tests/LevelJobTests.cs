@@ -255,13 +255,20 @@ public class LevelJobTests
     public void AFlingLaunchesThePlayerOntoTheNextFlingNode()
     {
         Start("World1_Level1");
-        Keys("up", "up", "up", "right", "up");
+        Keys("up", "up", "up", "left", "right", "right", "up");
         Assert.Equal(new Vector3(4, 0, 12), Player.transform.position);
         Assert.True(Player.PlayerFlingMode);
         Assert.True(LoadingManager.Inst.LaunchButton.activeSelf);
         Keys("jump");
         Assert.Equal("FL2", Node);
         Assert.Equal(new Vector3(16, 0, 12), Player.transform.position);
+        // The hunter, which saw the player at HN, catches them at FB: the respawn at the
+        // checkpoint is no fling node.
+        Keys("down");
+        EngineHost.Run(3.5f);
+        Assert.Equal("C", Node);
+        Keys("jump", "right", "jump");
+        Assert.Equal("FL2", Node);
         NoErrors();
     }
 

@@ -91,14 +91,15 @@ public class ShellJobTests
         Start("Shell", null, save);
         var options = ShellManager.Inst.Shell_Options;
         Click(options, "AdjustQuality");
-        Click(options, "AdjustBloom");
+        Click(options, "AdjustQuality");
         Click(options, "ToggleMusic");
         Click(options, "ToggleSoundFx");
         Start("Shell", null, save);
         System.IO.File.Delete(save);
-        Assert.Equal("Very High", ShellManager.Inst.Shell_Options.QualityText.text);
-        Assert.Equal(4, PlayerPrefs.GetInt("QualityStatus"));
+        Assert.Equal("Low", ShellManager.Inst.Shell_Options.QualityText.text);
+        Assert.Equal(1, PlayerPrefs.GetInt("QualityStatus"));
         Assert.False(Find<BeautifyEffect.Beautify>().bloom);
+        Assert.False(Find<BeautifyEffect.Beautify>().enabled);
         Assert.True(DarkTonic.MasterAudio.MasterAudio.PlaylistsMuted);
         Assert.Equal(new[] { "Player", "Game", "UI" }, DarkTonic.MasterAudio.MasterAudio.muted);
     }
