@@ -138,7 +138,8 @@ static class Program
             + " perm " + (pm != null && pm.PlayerHasPermAura ? GameManager.Inst.PlayerPermAura.ToString() : "-")
             + " | state " + (lm != null ? lm.LevelState.ToString() : "-")
             + " | pellets " + SaveManager.PlayerPelletSaved
-            + (ShellManager.Inst != null ? " | continue " + ShellManager.Inst.PlayFromLevelName.text + " | time " + SaveManager.PlayerTimeText : "")
+            + (ShellManager.Inst != null ? " | continue " + ShellManager.Inst.PlayFromLevelName.text + " | time " + SaveManager.PlayerTimeText
+                + " | quality " + ShellManager.Inst.Shell_Options.QualityText.text + " beautify " + (UnityEngine.Object.FindObjectOfType<BeautifyEffect.Beautify>().enabled ? "on" : "off") : "")
             + (UnityEngine.Object.FindObjectsOfType<ShellLevelSelect>().FirstOrDefault(s => s.LevelWorld == LevelManager.LevelWorlds.World1) is ShellLevelSelect select ? " | world 1 stars " + select.LevelStarText.text : "")
             + (UnityEngine.Object.FindObjectsOfType<ShellLevelSelect>().FirstOrDefault(s => s.LevelWorld == LevelManager.LevelWorlds.World2) is ShellLevelSelect world2 ? " | world 2 door " + (world2.WorldDoor.GetComponent<Animator>().GetBool("isDoorOpen") ? "open" : "shut") : "")
             + "]");

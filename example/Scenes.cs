@@ -84,6 +84,7 @@ public static class Scenes
         Add<Animator>(g);
         var f = Box(Add<FlingNode>(g), 2f);
         f.RotationAngle = 0;
+        f.RotationSpeed = 0.45f;
         f.PointerObject = Child("Pointer", g.transform).transform;
         return Fill(f, 3).gameObject;
     }
@@ -300,14 +301,16 @@ public static class Scenes
         {
             f.SafeNodeActive = true;
             f.SafeNodeColor = color;
-            f.FlingAngle = 0;
             f.FlingPower = 60;
             f.SpawnPellet = false;
             // Locked: the player leaves a fling node by its links or by the launch.
             f.IsLocked = true;
         }
+        // FL's pointer swings from Right to Down and back to Up at 45 degrees a second, so a launch
+        // at once lands on FL2 and one 5 s later flies off up-right; FL2's pointer stays on Left.
         FL.FlingDirection = Dir.Right;
         FL2.FlingDirection = Dir.Left;
+        FL2.FlingAngle = 0;
 
         // D: open to the right into a wall; a pillar to the left.
         SolidWall("Wall", null, 3, 16, 1, 4);
@@ -402,7 +405,7 @@ public static class Scenes
         var exit = Elevator("ExitElevator", null, 0, 40);
         exit.LoadIntoLevel = true;
         Obj("EnterMarker", null, 0, -4, "EnterMaze");
-        Walls(m.Nodes.Values.Where(n => n != D), (FL, Dir.Right), (FL2, Dir.Left), (F, Dir.Right), (X, Dir.Up), (XE, Dir.Down));
+        Walls(m.Nodes.Values.Where(n => n != D), (FL, Dir.Right), (FL, Dir.Up), (FL2, Dir.Left), (F, Dir.Right), (X, Dir.Up), (XE, Dir.Down));
         Landing(S);
         Player(S, color);
     }

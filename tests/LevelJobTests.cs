@@ -276,11 +276,15 @@ public class LevelJobTests
     public void AFlingWithNoLandingWithinTwoSecondsIsADeath()
     {
         Start("World1_Level1");
-        Keys("up", "up", "up", "right", "jump", "down", "up");
-        PathManager.Inst.PathList.First(p => p.name == "FL").FlingNodeObject.SetActive(false);
-        Player.FlingPlayer(20f);
-        EngineHost.Run(2.5f);
+        Keys("up", "up", "up", "right");
+        // FL's pointer has swung round to up-right.
+        EngineHost.Run(5f);
+        Keys("jump");
         Assert.Equal(1, SaveManager.PlayerDeathsSaved);
+        Assert.DoesNotContain("Sound: PlayerImpact", Log);
+        Assert.Equal("FL", Node);
+        Assert.Equal(new Vector3(4, 0, 12), Player.transform.position);
+        Assert.Equal(2, Player.PlayerHitPoints);
     }
 
     [Fact]
