@@ -324,6 +324,7 @@ public static class Scenes
         ground.GroundMesh = Mesh(tile);
         var mover = Add<MovingObject>(Obj("MovingObject", null, 8, 20));
         mover.BaseObject = Child("Base", mover.transform).transform;
+        mover.BaseObject.localPosition = new Vector3(0, 1, 0);
         mover.MoveAtStart = true;
         mover.Distance1 = mover.Distance2 = 2;
         var rune = Add<RuneObject>(Obj("Rune", null, -8, 20));
@@ -493,7 +494,7 @@ public static class Scenes
         var shop = Add<ShellShop>(Obj("ShellShop"));
         var actions = new (ShellActionTrigger.ShopActions action, bool on, PlayerManager.PlayerShapes shape, int cost)[]
         {
-            (ShellActionTrigger.ShopActions.AddTime, true, 0, 10), (ShellActionTrigger.ShopActions.AddTime, false, 0, 0),
+            (ShellActionTrigger.ShopActions.AddTime, true, 0, 10), (ShellActionTrigger.ShopActions.SubtractTime, false, 0, 0),
             (ShellActionTrigger.ShopActions.AddSpin, true, 0, 20), (ShellActionTrigger.ShopActions.AddColor, true, 0, 20),
             (ShellActionTrigger.ShopActions.ActivateRainbowAura, true, 0, 50),
             (ShellActionTrigger.ShopActions.PlayerShape, false, PlayerManager.PlayerShapes.Sphere, 30),

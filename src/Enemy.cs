@@ -222,9 +222,10 @@ public class Enemy : MonoBehaviour
 		}
         if (PathType == EnemyPathOrder.Loop || PathType == EnemyPathOrder.PingPongLoop)
         {
-            // Restarts the whole pass; the spawner reset below only runs for non-looping paths,
-            // because this coroutine ends when MoveEnemy stops it.
+            // Restarts the whole pass; this copy ends here, so the spawner reset below only runs
+            // for non-looping paths.
             MoveEnemy();
+            yield break;
         }
 
         // Enemies spawned under a spawner snap back to node 0 and deactivate so they can be

@@ -102,8 +102,8 @@ public class EnemyController : Enemy
 			}
 			// A spawner also recolours its template enemy, which recurses into that enemy's own
 			// SetColors.
-			SpawnedObject.GetComponent<EnemyController>().ObjectColor = ObjectColor;
-			SpawnedObject.GetComponent<EnemyController>().SetColors(ObjectColor);
+			SpawnedObject.GetComponent<EnemyController>().ObjectColor = colorId;
+			SpawnedObject.GetComponent<EnemyController>().SetColors(colorId);
 		}
 		else if (Type == EnemyTypes.Ring || Type == EnemyTypes.Spinner)
 		{
@@ -189,8 +189,8 @@ public class EnemyController : Enemy
 		// Toggling the template off and on restarts its OnEnable state so it begins its run.
 		spawnedObjects[0].SetActive(false);
 		spawnedObjects[0].SetActive(true);
-		StopAllCoroutines();
-		StartCoroutine(spawningEnemies());
+		StopCoroutine("spawningEnemies");
+		StartCoroutine("spawningEnemies");
 	}
 	/// <summary>
 	/// Every SpawnerTimer seconds this activates the next pooled enemy, starting at index 1 because
@@ -254,6 +254,7 @@ public class EnemyController : Enemy
 		}
 		HideEnemyMeshes(false);
 		isActive = true;
+		gameObject.GetComponent<BoxCollider>().enabled = true;
 
 		if (gameObject.GetComponent<Animator>() != null)
 		{

@@ -101,7 +101,8 @@ public class FlingNode : SafeNode
 		}
 		PointerObject.gameObject.SetActive(false);
 		PlayerManager.Inst.PlayerCamera.ZoomOut = false;
-		LoadingManager.Inst.ShowLaunchBtn(false);
+		if (LoadingManager.Inst != null)
+			LoadingManager.Inst.ShowLaunchBtn(false);
 	}
 
 	public void FlingPlayer()

@@ -109,9 +109,8 @@ public class GUIEndLevel : MonoBehaviour
         // LevelPoints is zero or negative, the loop never runs.
         while (setInt < LevelManager.Inst.LevelPoints)
         {
-            // If the frame time is very short, this rounds to 0 and the loop only moves on once a
-            // longer frame arrives.
-            setInt += Mathf.RoundToInt(LevelManager.Inst.LevelPoints * Time.deltaTime);
+            // Rounding up adds at least one point a frame, so short frames still finish the count.
+            setInt += Mathf.CeilToInt(LevelManager.Inst.LevelPoints * Time.deltaTime);
             // Set the points to the text area
             totalInt = setInt;
             CompletePoints.text = GameManager.Inst.GetPoints((int)setInt) + "<size=" + (CompletePoints.fontSize / 2).ToString() + "> pts</size>";
@@ -146,8 +145,8 @@ public class GUIEndLevel : MonoBehaviour
         setInt = Mathf.RoundToInt(LevelManager.Inst.LevelTimer * 10);
         int timerScore = 0;
         // Both the counter and the display drain in about one second. Whichever limit is reached
-        // first ends the loop.
-        while (timerScore <= setInt && setFloat >= 0)
+        // first ends the loop; with no time left it is skipped.
+        while (timerScore <= setInt && setFloat > 0)
         {
             setFloat -= LevelManager.Inst.LevelTimer * Time.deltaTime;
             timerScore += Mathf.RoundToInt(setInt * Time.deltaTime);
@@ -211,6 +210,7 @@ public class GUIEndLevel : MonoBehaviour
                 TotalScoreStars[0].gameObject.SetActive(true);
                 TotalScoreStars[1].gameObject.SetActive(true);
                 ScoreStarFX.Play();
+                _starsCollected++;
             }
         }
 

@@ -190,9 +190,8 @@ public class GUIHud : MonoBehaviour
 
     public void StopTimer()
     {
-        // This stops every coroutine on the HUD, including a health refill or a pending
-        // pause-button reveal. It does not stop only the aura.
-        StopAllCoroutines();
+        // Only the aura stops; a health refill or a pending pause-button reveal runs on.
+        StopCoroutine("AuraTimerGo");
         timerIsActive = false;
         PlayerManager.Inst.currentColorId = -1;
         if (PlayerManager.Inst.PlayerHasPermAura)

@@ -27,6 +27,7 @@ public class LevelHint : MonoBehaviour {
             HighlightGlow.Play();
             // Focuses the camera on the highlight for 3 seconds each time the player enters.
             PlayerManager.Inst.PlayerCamera.CameraFocus(HighlightBase.transform, true, 3f);
+            StopCoroutine("reset");
             StartCoroutine("reset");
         }
     }

@@ -114,15 +114,17 @@ public class LevelManager : MonoBehaviour {
         float seconds = 0;
         if(LevelId > 0) {
             if (LevelTimer > 0) {
-                if (LevelTimer >= 60) {
-                    minutes = Mathf.FloorToInt(LevelTimer / 60);
+                // Rounded to the tenth shown first, so 59.97 gives "1:00.0" and 9.97 "0:10.0".
+                float timer = Mathf.RoundToInt(LevelTimer * 10) / 10f;
+                if (timer >= 60) {
+                    minutes = Mathf.FloorToInt(timer / 60);
                 }
                 convertedTime = minutes.ToString() + ":";
                 // Pads seconds under ten with a leading zero so the field stays two digits wide.
-                if (LevelTimer - (minutes * 60) < 10) {
+                if (timer - (minutes * 60) < 10) {
                     convertedTime += "0";
                 }
-                seconds = LevelTimer - (minutes * 60);
+                seconds = timer - (minutes * 60);
                 convertedTime += Mathf.Abs(seconds).ToString("f1");
             }
         }
@@ -164,6 +166,10 @@ public class LevelManager : MonoBehaviour {
     void OnEnable() {
         // Each scene load, including the additive GUI scene, plays the loading screen out.
         SceneManager.sceneLoaded += LoadingScreenGo;
+    }
+
+    void OnDisable() {
+        SceneManager.sceneLoaded -= LoadingScreenGo;
     }
 
 	// Use this for initialization

@@ -66,8 +66,9 @@ public class MovingObject : MonoBehaviour
             return;
         }
 
-        // _startPosition is never assigned from BaseObject, so both end points are offset from the
-        // local origin, e.g. Distance1 2 and Distance2 3 give x from -2 to 3.
+        // Both end points are offset from where BaseObject was placed, e.g. Distance1 2 and
+        // Distance2 3 give x from 2 left of it to 3 right of it.
+        _startPosition = BaseObject.localPosition;
         SetWantedPos();
 
         if (MoveAtStart)

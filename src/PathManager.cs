@@ -118,10 +118,11 @@ public class PathManager : MonoBehaviour {
         {
             case PathDirections.Up:
                 if(PathList[currentPathNodeId].UpNode != null) {
-                    GoToNode(PathList[currentPathNodeId].UpNode);
                     // Index into PathSpeedChange and PathSpeeds: Up 0, Right 1, Down 2, Left 3,
-                    // NextNode 4, PreviousNode 5.
+                    // NextNode 4, PreviousNode 5. It is set first, because the move's first step
+                    // reads it.
                     pathDirectionId = 0;
+                    GoToNode(PathList[currentPathNodeId].UpNode);
                 } else if(!PathList[currentPathNodeId].IsLocked) {
                     PlayerManager.Inst.PlayerDirValue.y = 1;
                     StartCoroutine("movePlayerFree");
@@ -133,8 +134,8 @@ public class PathManager : MonoBehaviour {
 
             case PathDirections.Down:
                 if(PathList[currentPathNodeId].DownNode != null) {
-                    GoToNode(PathList[currentPathNodeId].DownNode);
                     pathDirectionId = 2;
+                    GoToNode(PathList[currentPathNodeId].DownNode);
                 } else if(!PathList[currentPathNodeId].IsLocked) {
                     PlayerManager.Inst.PlayerDirValue.y = -1;
                     StartCoroutine("movePlayerFree");
@@ -145,8 +146,8 @@ public class PathManager : MonoBehaviour {
                 break;
             case PathDirections.Left:
                 if(PathList[currentPathNodeId].LeftNode != null) {
-                    GoToNode(PathList[currentPathNodeId].LeftNode);
                     pathDirectionId = 3;
+                    GoToNode(PathList[currentPathNodeId].LeftNode);
                 } else if(!PathList[currentPathNodeId].IsLocked) {
                     PlayerManager.Inst.PlayerDirValue.x = -1;
                     StartCoroutine("movePlayerFree");
@@ -158,8 +159,8 @@ public class PathManager : MonoBehaviour {
 
             case PathDirections.Right:
                 if(PathList[currentPathNodeId].RightNode != null) {
-                    GoToNode(PathList[currentPathNodeId].RightNode);
                     pathDirectionId = 1;
+                    GoToNode(PathList[currentPathNodeId].RightNode);
                 } else if(!PathList[currentPathNodeId].IsLocked) {
                     PlayerManager.Inst.PlayerDirValue.x = 1;
                     StartCoroutine("movePlayerFree");
@@ -278,13 +279,11 @@ public class PathManager : MonoBehaviour {
             //check if we should be moving back AND if we are at a normal node
             if(!PathList[currentPathNodeId].IsIntersection && PathList[currentPathNodeId].gameObject.tag != "EndMaze") { 
                 if(PathList[currentPathNodeId].NextNode != null && !isMovingBack) {
-                    GoToNode(PathList[currentPathNodeId].NextNode);
-                    // Set after GoToNode, but the new coroutine reads pathDirectionId only after
-                    // its first yield, so it still gets this value.
                     pathDirectionId = 4;
+                    GoToNode(PathList[currentPathNodeId].NextNode);
                 } else if(PathList[currentPathNodeId].PreviousNode != null && isMovingBack) { 
-                    GoToNode(PathList[currentPathNodeId].PreviousNode);
                     pathDirectionId = 5;
+                    GoToNode(PathList[currentPathNodeId].PreviousNode);
                 }
             } else if(PathList[currentPathNodeId].SafeNodeActive) {
                 // lastSafeNodeId starts at 0, so the first activation turns off node 0's safe

@@ -506,7 +506,8 @@ public class PlayerManager : MonoBehaviour
     void LateUpdate()
     {
         // Input is read only when the player is idle, movement is allowed, the map screen is not
-        // shown and the player is not stuck. Several directions can fire in the same frame.
+        // shown and the player is not stuck; on the map screen Return alone recentres it.
+        // Several directions can fire in the same frame.
         if (!PlayerUiHold && PlayerMovement && !isMoving && LevelManager.Inst.LevelState != LevelManager.LevelStates.Map && !playerIsStuck)
         {
             // Analogue axes need more than half deflection, so small stick drift is ignored.
@@ -560,15 +561,14 @@ public class PlayerManager : MonoBehaviour
                 }
             }
 
-            // This branch sits inside a block that already excludes the Map state.
-            if (Input.GetKeyDown(KeyCode.Return) && LevelManager.Inst.LevelState == LevelManager.LevelStates.Map)
-            {
-                HudManager.Inst.GUIPause.ResetMapScreen();
-            }
-
             // A touch direction counts for only one accepted input frame. It then resets so it
             // does not repeat like a held key.
             PlayerDir = PlayerTouchDir.None;
+        }
+
+        if (Input.GetKeyDown(KeyCode.Return) && LevelManager.Inst.LevelState == LevelManager.LevelStates.Map)
+        {
+            HudManager.Inst.GUIPause.ResetMapScreen();
         }
     }
 

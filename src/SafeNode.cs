@@ -34,8 +34,8 @@ public class SafeNode : MonoBehaviour
             SafeNodeIcon.material.SetColor("_TintColor", LevelManager.Inst.LevelFXColors[ObjectColor]);
         }
 
-        // The animator parameter is written only when it differs from isActive.
-        if(_anim.GetBool("isActive") != isActive) {
+        // The animator parameter is written only when there is one and it differs from isActive.
+        if(_anim != null && _anim.GetBool("isActive") != isActive) {
             _anim.SetBool("isActive", isActive);
         }
     }

@@ -73,9 +73,12 @@ public class ShellActionTrigger : MonoBehaviour
 
         switch (ShopActionType)
         {
-            // AddTime is the only case that plays no click sound.
+            // AddTime and SubtractTime play no click sound.
             case ShopActions.AddTime:
                 shellManager.Shell_Shop.AddTime(ActivateAction, CostAmount);
+                break;
+            case ShopActions.SubtractTime:
+                shellManager.Shell_Shop.AddTime(false, CostAmount);
                 break;
             case ShopActions.AddSpin:
                 MasterAudio.PlaySoundAndForget("UI_Click", 1);

@@ -153,6 +153,23 @@ public class LevelJobTests
     }
 
     [Fact]
+    public void ALaserTouchedByItsOwnBoxIsDefeatedAgainWhenItComesBack()
+    {
+        Start("World1_Level1");
+        var laser = Find<EnemyController>("EnemyLaser");
+        // Its own box across the lane is its touch box; the beam's is off.
+        laser.GetComponent<BoxCollider>().center = Vector3.zero;
+        laser.LaserList[0].GetComponent<Collider>().enabled = false;
+        Keys("up", "right", "left", "up", "up", "up", "up", "up", "up", "up", "left", "left");
+        Assert.False(laser.isActive);
+        Keys("right");
+        EngineHost.Run(2f);
+        Assert.True(laser.isActive);
+        Keys("left");
+        Assert.False(laser.isActive);
+    }
+
+    [Fact]
     public void WithoutTheAuraTheEnemyKillsAndThePlayerRespawnsAtTheLastSafeNode()
     {
         Start("World1_Level1");
@@ -165,14 +182,17 @@ public class LevelJobTests
     }
 
     [Fact]
-    public void ARedAuraComesBackAfterARespawn()
+    public void ARedAuraComesBackAfterARespawnAndRunsOutWithoutStoppingTheHeartRefill()
     {
         Start("World1_Level1");
         Keys("up", "right", "left", "up");
+        EngineHost.Run(22f);
         Player.PlayerDie();
         Settle();
         Assert.Equal("S", Node);
         Assert.Equal(0, Player.currentColorId);
+        Assert.True(Within(11f, () => Player.PlayerHitPoints == 3));
+        Assert.Equal(-1, Player.currentColorId);
     }
 
     [Fact]
@@ -216,6 +236,17 @@ public class LevelJobTests
         var ring = Find<EnemyRing>().GetComponent<Animator>();
         bool pulsing = ring.GetBool("isActive");
         Assert.True(Within(1.1f, () => ring.GetBool("isActive") != pulsing));
+        // A spawner that cycles its colour keeps cycling once it has spawned.
+        spawner.DoCycleMaterial = true;
+        spawner.AlternateMaterial = LevelManager.Inst.AllColorMaterials[2];
+        spawner.SetUp();
+        Assert.True(Within(1.1f, () => spawner.ObjectColor == 2));
+        // Spawned enemies on a looping path go round and round, shown.
+        foreach (var spawned in spawner.spawnedObjects)
+            spawned.GetComponent<EnemyController>().PathType = global::Enemy.EnemyPathOrder.Loop;
+        EngineHost.Run(10f);
+        Assert.Contains(spawner.spawnedObjects, s => s.activeSelf);
+        Assert.All(spawner.spawnedObjects.Where(s => s.activeSelf), s => Assert.True(s.GetComponent<EnemyController>().EnemyMesh.activeSelf));
         NoErrors();
     }
 
@@ -249,6 +280,14 @@ public class LevelJobTests
         Assert.False(PathManager.Inst.PathList[0].SafeNodeObject.GetComponent<SafeNode>().isActive);
         Assert.Equal(Color.white, C.SafeNodeObject.GetComponent<SafeNode>().SafeNodeIcon.material.GetColor("_TintColor"));
         Assert.Equal(LevelManager.Inst.LevelFXColors[0], PathManager.Inst.PathList[0].SafeNodeObject.GetComponent<SafeNode>().SafeNodeIcon.material.GetColor("_TintColor"));
+        // A safe node without an Animator lights up too.
+        var bare = new GameObject("BareSafeNode").AddComponent<SafeNode>();
+        bare.SafeNodeIcon = bare.gameObject.AddComponent<MeshRenderer>();
+        bare.SafeNodeIcon.material = C.SafeNodeObject.GetComponent<SafeNode>().SafeNodeIcon.material;
+        EngineHost.Step();
+        bare.ActivateSafeNode(true);
+        Assert.Equal(Color.white, bare.SafeNodeIcon.material.GetColor("_TintColor"));
+        NoErrors();
     }
 
     [Fact]
@@ -440,15 +479,23 @@ public class LevelJobTests
     }
 
     [Fact]
-    public void ReplayingTheResultsCountsTheStarsAgainFromZero()
+    public void ReplayingTheResultsCountsEveryStarAgainFromZero()
     {
         Start("World1_Level1");
+        // Finished before the timer's first tick, with few completion points (under one a frame),
+        // fully discovered and worth the level's star points: each row counts out, three stars.
+        LevelManager.Inst.StopCoroutine("TimerGo");
+        LevelManager.Inst.LevelTimer = 0;
+        LevelManager.Inst.LevelPoints = 20;
         LevelManager.Inst.DiscoverAmount = 100;
+        GameManager.Inst.AllWorldData[0].LevelInfoData[0].LevelPoints = 40;
         ToEndStar();
         EngineHost.Run(6f);
         Click(HudManager.Inst.GUIEndLevel, "ReplayAnimation");
         EngineHost.Run(6f);
-        Assert.Equal(2, SaveManager.GetLevelStars(1, 1));
+        Assert.True(HudManager.Inst.GUIEndLevel.TotalScoreStars[0].gameObject.activeSelf);
+        Assert.Equal("40", SaveManager.SavedPointsData(1).Split(',')[0]);
+        Assert.Equal(3, SaveManager.GetLevelStars(1, 1));
     }
 
     [Fact]
@@ -459,6 +506,9 @@ public class LevelJobTests
         Click(Player, "PlayerExitMaze");
         EngineHost.Run(4f);
         Assert.Equal("World1_Level2", Scene);
+        // The unloaded level's manager no longer hears scene loads.
+        var loaded = (System.Delegate)typeof(UnityEngine.SceneManagement.SceneManager).GetField("sceneLoaded", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        Assert.Single(loaded.GetInvocationList(), h => h.Target is LevelManager);
     }
 
     [Fact]
@@ -529,6 +579,7 @@ public class LevelJobTests
         Quaternion turned = rune.localRotation, spun = Player.ObjectToSpin.transform.localRotation;
         EngineHost.Run(0.5f);
         Assert.NotEqual(at, mover.localPosition);
+        Assert.Equal(1f, mover.localPosition.y);
         Assert.NotEqual(turned.eulerAngles, rune.localRotation.eulerAngles);
         Assert.NotEqual(spun.eulerAngles, Player.ObjectToSpin.transform.localRotation.eulerAngles);
     }
