@@ -25,7 +25,7 @@ public class DoorController : LevelObject
     public void BreakDoor(bool front)
     {
         PlayerManager pm = PlayerManager.Inst;
-        if (pm.currentColorId == 12 || ObjectColor == pm.currentColorId || (pm.PlayerHasPermAura && ObjectColor == GameManager.Inst.PlayerPermAura))
+        if (pm.currentColorId == (int)LevelManager.LevelColors.Rainbow || ObjectColor == pm.currentColorId || (pm.PlayerHasPermAura && ObjectColor == GameManager.Inst.PlayerPermAura))
         {
             _anim.SetTrigger(front ? "BreakFront" : "BreakBack");
             foreach (Collider col in GetComponentsInChildren<Collider>())

@@ -462,9 +462,9 @@ public class EnemyController : Enemy
 	{
 		if (other.gameObject.tag == "PlayerCollision" && !PlayerManager.Inst.playerIsDead)
 		{
-			// Colour id 12 on the player, a matching colour, or the permanent aura all defeat the
+			// The rainbow colour on the player, a matching colour, or the permanent aura all defeat the
 			// enemy.
-			if (PlayerManager.Inst.currentColorId == 12 || ObjectColor == PlayerManager.Inst.currentColorId || ObjectColor == GameManager.Inst.PlayerPermAura)
+			if (PlayerManager.Inst.currentColorId == (int)LevelManager.LevelColors.Rainbow || ObjectColor == PlayerManager.Inst.currentColorId || ObjectColor == GameManager.Inst.PlayerPermAura)
 			{
 				gameObject.GetComponent<BoxCollider>().enabled = false;
 				DestroyEnemy();

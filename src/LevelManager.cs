@@ -489,8 +489,8 @@ public class LevelManager : MonoBehaviour {
     public void UpgradeAurasToRainbow() {
         PaintballController[] tempAuras = FindObjectsOfType<PaintballController>();
         for (int sa = 0; sa < tempAuras.Length; sa++) {
-            // 12 is the colour id given to every aura here; ColorCheck then applies it.
-            tempAuras[sa].ObjectColor = 12;
+            // Every aura here takes the rainbow colour; ColorCheck then applies it.
+            tempAuras[sa].ObjectColor = (int)LevelColors.Rainbow;
             tempAuras[sa].ColorCheck(this);
         }
     }

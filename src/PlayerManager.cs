@@ -1255,10 +1255,10 @@ public class PlayerManager : MonoBehaviour
 			if (!playerIsDead)
 			{
 
-				// Colour 12 matches every enemy. Otherwise the enemy dies only if its colour
+				// The rainbow colour matches every enemy. Otherwise the enemy dies only if its colour
 				// matches the temporary aura or the permanent aura. Without an EnemyController the
 				// player always dies.
-				if (_ec != null && (currentColorId == 12 || _ec.ObjectColor == currentColorId || (PlayerHasPermAura && _ec.ObjectColor == GameManager.Inst.PlayerPermAura)))
+				if (_ec != null && (currentColorId == (int)LevelManager.LevelColors.Rainbow || _ec.ObjectColor == currentColorId || (PlayerHasPermAura && _ec.ObjectColor == GameManager.Inst.PlayerPermAura)))
 				{
 					_ec.DestroyEnemy();
 				}
