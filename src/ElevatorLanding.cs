@@ -14,7 +14,7 @@ public class ElevatorLanding : MonoBehaviour
             Transform findElevator = this.transform.parent;
             // Climbs at most five parents looking for the ElevatorController; if none is found,
             // findElevator ends on the fifth ancestor, which HideAfterTrigger then deactivates.
-            for (int i = 0; i < 5; findElevator = findElevator.transform.parent, i++)
+            for (int i = 0; i < 5; findElevator = findElevator.parent, i++)
             {
                 if (findElevator.gameObject.GetComponent<ElevatorController>() != null)
                 {

@@ -204,19 +204,11 @@ public class GUIPause : MonoBehaviour
 
     private bool intToBool(int i)
     {
-        bool val = false;
-        if (i > 0)
-            val = true;
-
-        return val;
+        return i > 0;
     }
 
     private int boolToInt(bool b)
     {
-        int val = 0;
-        if (b)
-            val = 1;
-
-        return val;
+        return b ? 1 : 0;
     }
 }

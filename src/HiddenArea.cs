@@ -63,7 +63,7 @@ public class HiddenArea : LevelObject {
     IEnumerator HidePellets() {
         yield return new WaitForSeconds(0.5f);
         for (int h = 0; h < HiddenPathList.Count; h++) {
-            if (HiddenPathList[h].GetComponent<PathController>().SpawnPellet) {
+            if (HiddenPathList[h].SpawnPellet) {
                 Transform pelletTrans = HiddenPathList[h].transform.Find("Pellet");
                 if (pelletTrans != null) {
                     yield return new WaitForSeconds(0.02f);

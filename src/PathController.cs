@@ -329,7 +329,7 @@ public class PathController : MonoBehaviour
 
                     // The yaw is applied in local space, so it is relative to the node's own
                     // rotation.
-                    SafeNode.transform.localEulerAngles = new Vector3(0f, (float)TurnDir, 0f);
+                    SafeNode.transform.localEulerAngles = new Vector3(0f, TurnDir, 0f);
 
                     // Turn the camera zoom out off/on for the Fling Node icon.
                     if (ZoomOutCamera)

@@ -79,7 +79,7 @@ public class PathManager : MonoBehaviour {
             yield return null;
         }
 
-        PlayerManager.Inst.transform.position = new Vector3(PathStartNode.transform.position.x, PathStartNode.transform.position.y, PathStartNode.transform.position.z);
+        PlayerManager.Inst.transform.position = PathStartNode.transform.position;
         PlayerManager.Inst.playerShape.PlayerTrailFX.Stop();
 
         if(LevelManager.Inst.LevelType == LevelManager.LevelTypes.Shell) {

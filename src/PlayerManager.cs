@@ -181,8 +181,8 @@ public class PlayerManager : MonoBehaviour
         GameObject pathObj = GameObject.FindGameObjectWithTag("EnterMaze");
         if (pathObj != null)
         {
-            transform.position = new Vector3(pathObj.transform.position.x, pathObj.transform.position.y, pathObj.transform.position.z);
-            PlayerCamera.transform.position = new Vector3(pathObj.transform.position.x, pathObj.transform.position.y, pathObj.transform.position.z);
+            transform.position = pathObj.transform.position;
+            PlayerCamera.transform.position = pathObj.transform.position;
         }
     }
 
@@ -193,8 +193,8 @@ public class PlayerManager : MonoBehaviour
         GameObject pathObj = GameObject.FindGameObjectWithTag("StartMaze");
         if (pathObj != null)
         {
-            transform.position = new Vector3(pathObj.transform.position.x, pathObj.transform.position.y, pathObj.transform.position.z);
-            PlayerCamera.transform.position = new Vector3(pathObj.transform.position.x, pathObj.transform.position.y, pathObj.transform.position.z);
+            transform.position = pathObj.transform.position;
+            PlayerCamera.transform.position = pathObj.transform.position;
         }
     }
 
@@ -205,8 +205,8 @@ public class PlayerManager : MonoBehaviour
         GameObject pathObj = GameObject.FindGameObjectWithTag("EndMaze");
         if (pathObj != null)
         {
-            transform.position = new Vector3(pathObj.transform.position.x, pathObj.transform.position.y, pathObj.transform.position.z);
-            PlayerCamera.transform.position = new Vector3(pathObj.transform.position.x, pathObj.transform.position.y, pathObj.transform.position.z);
+            transform.position = pathObj.transform.position;
+            PlayerCamera.transform.position = pathObj.transform.position;
         }
     }
 
@@ -217,8 +217,8 @@ public class PlayerManager : MonoBehaviour
         GameObject pathObj = GameObject.FindGameObjectWithTag("ExitMaze");
         if (pathObj != null)
         {
-            transform.position = new Vector3(pathObj.transform.position.x, pathObj.transform.position.y, pathObj.transform.position.z);
-            PlayerCamera.transform.position = new Vector3(pathObj.transform.position.x, pathObj.transform.position.y, pathObj.transform.position.z);
+            transform.position = pathObj.transform.position;
+            PlayerCamera.transform.position = pathObj.transform.position;
         }
     }
 
@@ -413,9 +413,6 @@ public class PlayerManager : MonoBehaviour
                     MPS.startColor = LevelManager.Inst.LevelFXColors[GameManager.Inst.PlayerPermAura];
                 }
 
-                // This repeats the SetActive call above, and the colour is then set to match the
-                // aura.
-                TimerText.gameObject.SetActive(true);
                 TimerText.color = LevelManager.Inst.LevelFXColors[value];
             }
 

@@ -34,9 +34,9 @@ public class ShellMuseum : ShellScreen {
 
     void Start()
     {
-        if (base.GetComponent<Animator>() != null)
+        if (GetComponent<Animator>() != null)
         {
-            _anim = base.gameObject.GetComponent<Animator>();
+            _anim = gameObject.GetComponent<Animator>();
             SetUpMuseum();
         }
 

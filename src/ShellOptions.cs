@@ -189,19 +189,12 @@ public class ShellOptions : ShellScreen {
 
     bool intToBool(int i)
     {
-        bool b = false;
-        if (i > 0)
-            b = true;
-
-        return b;
+        return i > 0;
     }
 
     int boolToInt(bool b)
     {
-        int i = 0;
-        if (b) i = 1;
-
-        return i;
+        return b ? 1 : 0;
     }
 
 }
