@@ -104,34 +104,34 @@ public class GUIEndLevel : MonoBehaviour
         CompleteArea.SetActive(true);
 
         // Count da points!
-        float setInt = 0, setFloat = 0, totalInt = 0;
+        float count = 0, timeLeft = 0, totalPoints = 0;
         // Adds about the full level score per second, so the count takes roughly one second. If
         // LevelPoints is zero or negative, the loop never runs.
-        while (setInt < LevelManager.Inst.LevelPoints)
+        while (count < LevelManager.Inst.LevelPoints)
         {
             // Rounding up adds at least one point a frame, so short frames still finish the count.
-            setInt += Mathf.CeilToInt(LevelManager.Inst.LevelPoints * Time.deltaTime);
+            count += Mathf.CeilToInt(LevelManager.Inst.LevelPoints * Time.deltaTime);
             // Set the points to the text area
-            totalInt = setInt;
-            CompletePoints.text = GameManager.Inst.GetPoints((int)setInt) + "<size=" + (CompletePoints.fontSize / 2).ToString() + "> pts</size>";
-            TotalScoreText.text = totalInt.ToString() + "<size=" + (TotalScoreText.fontSize / 2).ToString() + "> pts</size>";
-            ScoreStars[1].fillAmount = totalInt / TotalStarPoints;
+            totalPoints = count;
+            CompletePoints.text = GameManager.Inst.GetPoints((int)count) + "<size=" + (CompletePoints.fontSize / 2).ToString() + "> pts</size>";
+            TotalScoreText.text = totalPoints.ToString() + "<size=" + (TotalScoreText.fontSize / 2).ToString() + "> pts</size>";
+            ScoreStars[1].fillAmount = totalPoints / TotalStarPoints;
             yield return null;
         }
         // Just to be safe, make sure the text is accurate
         CompletePoints.text = GameManager.Inst.GetPoints(LevelManager.Inst.LevelPoints) + "<size=" + (CompletePoints.fontSize / 2).ToString() + "> pts</size>";
-        totalInt = LevelManager.Inst.LevelPoints;
+        totalPoints = LevelManager.Inst.LevelPoints;
         // This star is given for completing the level. ResetEndLevel clears the count, so a replay
         // counts from zero again.
         _starsCollected++;
-        TotalScoreText.text = totalInt.ToString() + "<size=" + (TotalScoreText.fontSize / 2).ToString() + "> pts</size>";
+        TotalScoreText.text = totalPoints.ToString() + "<size=" + (TotalScoreText.fontSize / 2).ToString() + "> pts</size>";
         // Show the 2nd star
         LevelStars[1].gameObject.SetActive(true);
         // Activate Stars
         CompleteStars[0].gameObject.SetActive(true);
         CompleteStars[1].gameObject.SetActive(true);
         // Star Bar
-        ScoreStars[1].fillAmount = totalInt / TotalStarPoints;
+        ScoreStars[1].fillAmount = totalPoints / TotalStarPoints;
         LevelStarFX.Play();
 
         // Delay then show TIME
@@ -140,46 +140,46 @@ public class GUIEndLevel : MonoBehaviour
         TimeLeftText.text = LevelManager.Inst.LevelTimer.ToString("f1");
 
         // Reset vars
-        setFloat = LevelManager.Inst.LevelTimer;
+        timeLeft = LevelManager.Inst.LevelTimer;
         // The time bonus is ten points per second left. For example, 12.3 s gives 123 points.
-        setInt = Mathf.RoundToInt(LevelManager.Inst.LevelTimer * 10);
+        count = Mathf.RoundToInt(LevelManager.Inst.LevelTimer * 10);
         int timerScore = 0;
         // Both the counter and the display drain in about one second. Whichever limit is reached
         // first ends the loop; with no time left it is skipped.
-        while (timerScore <= setInt && setFloat > 0)
+        while (timerScore <= count && timeLeft > 0)
         {
-            setFloat -= LevelManager.Inst.LevelTimer * Time.deltaTime;
-            timerScore += Mathf.RoundToInt(setInt * Time.deltaTime);
-            TimeLeftText.text = setFloat.ToString("f1");
-            TotalScoreText.text = (totalInt + timerScore).ToString() + "<size=" + (TotalScoreText.fontSize / 2).ToString() + "> pts</size>";
-            ScoreStars[1].fillAmount = (totalInt + timerScore) / TotalStarPoints;
+            timeLeft -= LevelManager.Inst.LevelTimer * Time.deltaTime;
+            timerScore += Mathf.RoundToInt(count * Time.deltaTime);
+            TimeLeftText.text = timeLeft.ToString("f1");
+            TotalScoreText.text = (totalPoints + timerScore).ToString() + "<size=" + (TotalScoreText.fontSize / 2).ToString() + "> pts</size>";
+            ScoreStars[1].fillAmount = (totalPoints + timerScore) / TotalStarPoints;
             yield return null;
         }
         // Just to be safe, show zeros here
         TimeLeftText.text = "00.0";
         // The exact bonus is added here, not the animated timerScore, so the total is not changed
         // by frame-rate rounding.
-        totalInt += setInt;
-        TotalScoreText.text = totalInt.ToString() + "<size=" + (TotalScoreText.fontSize / 2).ToString() + "> pts</size>";
+        totalPoints += count;
+        TotalScoreText.text = totalPoints.ToString() + "<size=" + (TotalScoreText.fontSize / 2).ToString() + "> pts</size>";
 
         // Activate Stars
         TimeStars[0].gameObject.SetActive(true);
         TimeStars[1].gameObject.SetActive(true);
         // Star Bar
-        ScoreStars[1].fillAmount = totalInt / TotalStarPoints;
+        ScoreStars[1].fillAmount = totalPoints / TotalStarPoints;
 
         // Delay then show DISCOVERY
         yield return new WaitForSeconds(0.5f);
         DiscoverArea.SetActive(true);
-        // setInt is reused here as the animated percentage shown in the text.
-        setInt = 0;
+        // count is reused here as the animated percentage shown in the text.
+        count = 0;
         // With a DiscoverAmount of zero the loop is skipped. The fill is then set to the exact
         // value just after.
         while (DiscoverStars[1].fillAmount < LevelManager.Inst.DiscoverAmount / 100f)
         {
             DiscoverStars[1].fillAmount += (LevelManager.Inst.DiscoverAmount / 100f) * Time.deltaTime;
-            PercentText.text = setInt.ToString("f0") + "%";
-            setInt += LevelManager.Inst.DiscoverAmount * Time.deltaTime;
+            PercentText.text = count.ToString("f0") + "%";
+            count += LevelManager.Inst.DiscoverAmount * Time.deltaTime;
             yield return null;
         }
         // Double-check values
@@ -198,13 +198,13 @@ public class GUIEndLevel : MonoBehaviour
             _starsCollected++;
             // Double the score
             x = 2;
-            totalInt *= x;
-            TotalScoreText.text = totalInt.ToString() + "<size=" + (TotalScoreText.fontSize / 2).ToString() + "> pts</size>";
-            ScoreStars[1].fillAmount = totalInt / TotalStarPoints;
+            totalPoints *= x;
+            TotalScoreText.text = totalPoints.ToString() + "<size=" + (TotalScoreText.fontSize / 2).ToString() + "> pts</size>";
+            ScoreStars[1].fillAmount = totalPoints / TotalStarPoints;
 
             // The score stars are only checked inside the full-discovery branch, so they can only
             // be earned with 100% discovery.
-            if (totalInt >= TotalStarPoints)
+            if (totalPoints >= TotalStarPoints)
             {
                 // Final Stars
                 TotalScoreStars[0].gameObject.SetActive(true);
@@ -221,11 +221,11 @@ public class GUIEndLevel : MonoBehaviour
         ButtonArea.SetActive(true);
 
         // Save Modifiers
-        SaveManager.SetWorldData((_worldId + 1), _levelId, 2, _starsCollected, LevelManager.Inst.DiscoverAmount, (int)totalInt);
+        SaveManager.SetWorldData((_worldId + 1), _levelId, 2, _starsCollected, LevelManager.Inst.DiscoverAmount, (int)totalPoints);
         // Unlock next level
         if ((_levelId + 1) <= 8)
             SaveManager.SetWorldData((_worldId + 1), (_levelId + 1), 1);
-        Debug.Log("Points: " + LevelManager.Inst.LevelPoints.ToString() + " + " + (Mathf.RoundToInt(LevelManager.Inst.LevelTimer * 10)).ToString() + " * " + x.ToString() + " = " + totalInt.ToString());
+        Debug.Log("Points: " + LevelManager.Inst.LevelPoints.ToString() + " + " + (Mathf.RoundToInt(LevelManager.Inst.LevelTimer * 10)).ToString() + " * " + x.ToString() + " = " + totalPoints.ToString());
     }
 
     /// <summary>

@@ -247,13 +247,13 @@ public class GUIHud : MonoBehaviour
     {
         // Fade out
         PauseFade.gameObject.SetActive(true);
-        float totalTime = 1f; // Seconds
+        float fadeTime = 1f; // Seconds
         float t = 0;
         Color newAlpha = PauseFade.color;
-        while (t < totalTime)
+        while (t < fadeTime)
         {
             PauseFade.color = Color.Lerp(newAlpha, Color.white, t);
-            t += Time.deltaTime / totalTime;
+            t += Time.deltaTime / fadeTime;
             yield return null;
         }
         PauseFade.color = Color.white;
@@ -268,12 +268,12 @@ public class GUIHud : MonoBehaviour
 
         // Fade in
         t = 0;
-        while (t < totalTime)
+        while (t < fadeTime)
         {
             PauseFade.color = Color.Lerp(Color.white, newAlpha, t);
             // The fade back in divides by half the duration, so it takes about 0.5 s, while the
             // fade out takes 1 s.
-            t += Time.deltaTime/(totalTime/2);
+            t += Time.deltaTime/(fadeTime/2);
             yield return null;
         }
         PauseFade.color = newAlpha;

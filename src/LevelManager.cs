@@ -478,9 +478,9 @@ public class LevelManager : MonoBehaviour {
         WallController[] tempWalls = NextLevelSection.GetComponentsInChildren<WallController>();
         // Walls of the new section take the world colour from GameManager, indexed by world minus
         // one.
-        int tempPinkC = GameManager.Inst.WorldColors[(int)LevelWorldId - 1];
+        int worldColorId = GameManager.Inst.WorldColors[(int)LevelWorldId - 1];
         for (int w = 0; w < tempWalls.Length; w++) {
-            tempWalls[w].WallHighlight(AllColorMaterials[tempPinkC], tempPinkC, false);
+            tempWalls[w].WallHighlight(AllColorMaterials[worldColorId], worldColorId, false);
         }
 
         lastLevelSection = NextLevelSection;

@@ -397,7 +397,7 @@ public class PathController : MonoBehaviour
         fling.UpdateFlingIcon();
     }
 
-    IEnumerator SetupLandingeNode()
+    IEnumerator SetupLandingNode()
     {
         yield return null;
     }

@@ -236,15 +236,15 @@ public class PathManager : MonoBehaviour {
         // 2 times 1.5 covers the path in a third of a second. A collision or death stops it
         // partway.
         while(t < 1 && !PlayerManager.Inst.PlayerCollided && !PlayerManager.Inst.playerIsDead) {
-            float delta = PlayerManager.Inst.PlayerMoveSpeed;
+            float speed = PlayerManager.Inst.PlayerMoveSpeed;
             playerPos = new Vector3(Mathf.SmoothStep(currentNode.x, nextNode.x, t), Mathf.SmoothStep(currentNode.y, nextNode.y, t), Mathf.SmoothStep(currentNode.z, nextNode.z, t));
             PlayerManager.Inst.transform.position = playerPos;
             // The speed comes from the node the player is leaving, not the one being entered.
             if(PathList[currentPathNodeId].PathSpeedChange[pathDirectionId]) { 
-                t += Time.deltaTime * (delta * PathList[currentPathNodeId].PathSpeeds[pathDirectionId]);
+                t += Time.deltaTime * (speed * PathList[currentPathNodeId].PathSpeeds[pathDirectionId]);
             }
             else {
-                t += Time.deltaTime * (delta * PathList[currentPathNodeId].PathSpeed);
+                t += Time.deltaTime * (speed * PathList[currentPathNodeId].PathSpeed);
             }
            
             yield return new WaitForFixedUpdate();
