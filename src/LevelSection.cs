@@ -40,8 +40,8 @@ public class LevelSection : MonoBehaviour
 
     #region Functions
     /// <summary>
-    /// Rebuilds PathList from every PathController under this object, including inactive ones are
-    /// skipped, so rerun it after adding or removing nodes.
+    /// Rebuilds PathList from every active PathController under this object (inactive ones are
+    /// skipped), so rerun it after adding or removing nodes.
     /// </summary>
     [Sirenix.OdinInspector.ButtonAttribute]
     private void UpdatePathList()

@@ -4,7 +4,7 @@ using Xunit;
 using static Play;
 
 /// <summary>
-/// One test a job in a level (jobs 1 to 18 of shared/JOBS.md), played in the example's scenes.
+/// One test a job in a level, played in the example's scenes.
 /// </summary>
 public class LevelJobTests
 {

@@ -5,7 +5,7 @@ using Xunit;
 using static Play;
 
 /// <summary>
-/// Jobs 27 and 28: the input validators and the editor helpers.
+/// The input validators and the editor helpers.
 /// </summary>
 public class LibraryAndEditorTests
 {

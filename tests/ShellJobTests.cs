@@ -4,7 +4,7 @@ using Xunit;
 using static Play;
 
 /// <summary>
-/// One test a job in the shell (jobs 19 to 26), and the elevators that leave a level for it.
+/// One test a job in the shell, and the elevators that leave a level for it.
 /// </summary>
 public class ShellJobTests
 {
